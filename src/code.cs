@@ -45,8 +45,8 @@ namespace WindowsFormsApp1
             profile.Text = "";
             p.cedit = cedit;
             cedit.Text = p.pro;
-            // The empty Procode above is replaced at once by page "1".
-            selectpage("1");
+            // The empty Procode above is replaced at once by the new project's start page "0".
+            selectpage("0");
             fatherForm.ReflushData();
         }
         public void selectpage( string pagenn)

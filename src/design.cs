@@ -645,7 +645,7 @@ namespace WindowsFormsApp1
         }
 
         //判断当前是选中单控件和 多控件，
-        private void design_KeyDown(object sender, KeyEventArgs e)
+        public void design_KeyDown(object sender, KeyEventArgs e)
         {
 
             bool bb = false;
