@@ -650,7 +650,9 @@ namespace WindowsFormsApp1
 
             bool bb = false;
 
-            switch (e.KeyValue)
+            // KeyCode, not KeyValue: on Mono KeyValue carries the modifier bits too, so Ctrl+C
+            // and Ctrl+V would match no case.
+            switch ((int)e.KeyCode)
             {
 
                 case 86: //V
@@ -689,7 +691,7 @@ namespace WindowsFormsApp1
             if (this.selcomname != "" & pcomg.ht.Count == 0)
             {
 
-                switch (e.KeyValue)
+                switch ((int)e.KeyCode)
                 {
 
 
@@ -744,7 +746,7 @@ namespace WindowsFormsApp1
             else if (pcomg.ht.Count > 0)
             {
 
-                switch (e.KeyValue)
+                switch ((int)e.KeyCode)
                 {
 
 
