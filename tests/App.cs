@@ -58,8 +58,8 @@ namespace Tests
         private static void StartUpdateServer()
         {
             if (Get("http://download.example/ser.json") != null) return;
-            Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(Out, "UpdateServer.exe") + "\" 127.0.0.2 80 \"" +
-                Path.Combine(Repo, "stubs", "updateserver") + "\"") { UseShellExecute = false });
+            Process.Start(new ProcessStartInfo("sh", "-c 'exec mono \"" + Path.Combine(Out, "UpdateServer.exe") + "\" 127.0.0.2 80 \"" +
+                Path.Combine(Repo, "stubs", "updateserver") + "\" > \"" + Path.Combine(Root, "updateserver.log") + "\" 2>&1'") { UseShellExecute = false });
             for (int i = 0; i < 50 && Get("http://download.example/ser.json") == null; i++) Thread.Sleep(200);
         }
 
