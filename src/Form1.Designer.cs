@@ -75,6 +75,7 @@ namespace WindowsFormsApp1
             AddMenu(this.pageMenu, "重置页面", this.resetPage_Click);
             this.backMenuItem = AddMenu(this.pageMenu, "返回上一页", this.backPage_Click);
             this.backMenuItem.Enabled = false;
+            this.editMenu.DropDownOpening += (s, e) => this.designform.ChangeCtrlCVStatus();
             this.ctrlCMenuItem = AddMenu(this.editMenu, "复制(Ctrl+C)", this.ctrlCMenuItem_Click);
             this.ctrlVMenuItem = AddMenu(this.editMenu, "粘贴(Ctrl+V)", this.ctrlVMenuItem_Click);
             this.editMenu.DropDownItems.Add(this.alignMenu);
@@ -187,6 +188,7 @@ namespace WindowsFormsApp1
             this.lb1.Name = "lb1";
             this.lb1.KeyDown += new System.Windows.Forms.KeyEventHandler(this.lb1_KeyDown);
             this.lb1.DoubleClick += new System.EventHandler(this.lb1_DoubleClick);
+            this.lb1.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.lb1_KeyPress);
             // 
             // Form1
             // 

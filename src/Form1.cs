@@ -244,6 +244,14 @@ namespace WindowsFormsApp1
             if (e.KeyCode == Keys.Escape) DS.getds.qs.closeQS();
         }
 
+        /// <summary>The list has the focus while the word is typed on: the characters go to the script.</summary>
+        private void lb1_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            if (e.KeyChar <= ' ') return;
+            e.Handled = true;
+            codeform.cedit.ActiveTextAreaControl.TextArea.InsertChar(e.KeyChar);
+        }
+
         private void lb1_DoubleClick(object sender, EventArgs e)
         {
             CompleteWord();

@@ -1138,6 +1138,9 @@ namespace WindowsFormsApp1
             // 
             this.textBox1.Location = new System.Drawing.Point(617, 6);
             this.textBox1.Name = "textBox1";
+            // Mono's TextBox copies its empty selection on Ctrl+C after KeyDown has put the
+            // widget on the clipboard; the key belongs to design_KeyDown.
+            this.textBox1.ShortcutsEnabled = false;
             this.textBox1.Size = new System.Drawing.Size(0, 21);
             this.textBox1.TabIndex = 2;
             // 

@@ -144,8 +144,10 @@ namespace Tests
             {
                 App.Main.tabControl1.SelectedIndex = 1;
                 App.Pump();
-                TextEditorControlType(App.Main.codeform.cedit, "start();", "\r\nsysi");
+                TextEditorControlType(App.Main.codeform.cedit, "start();", "\r\ns");
                 Assert.True(App.Main.p2.Visible);
+                foreach (char c in "ysi") Call(App.Main, "lb1_KeyPress", null, new KeyPressEventArgs(c));
+                Assert.Equal(1, App.Main.lb1.Items.Count);
                 Assert.Equal("系统函数", App.Main.lsm.Text);
                 Call(App.Main, "lb1_KeyDown", null, new KeyEventArgs(Keys.Enter));
                 Assert.False(App.Main.p2.Visible);

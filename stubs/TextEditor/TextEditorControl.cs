@@ -337,6 +337,12 @@ namespace ICSharpCode.TextEditor
             editor.ApplyEdit(start, 0, text, start + text.Length, box.SelectionLength);
         }
 
+        /// <summary>Puts a character at the caret as if it was typed.</summary>
+        public void InsertChar(char ch)
+        {
+            editor.Box.SelectedText = ch.ToString();
+        }
+
         internal void RaiseKeyDown(KeyEventArgs e) => KeyDown?.Invoke(this, e);
     }
 
