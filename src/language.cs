@@ -317,7 +317,8 @@ namespace WindowsFormsApp1
                 drow["id"] = HashString(rstr);
                 drow["slang"] = rstr;
                 drow["type"] = ntype;
-                if(rstr.Length>2)
+                // Bytes, as in loadpagenstring: a two-character Chinese text such as "按钮" is kept.
+                if(retLen>2)
                 table.Rows.Add(drow);
 
                 addr = addr + retLen + 1;
