@@ -1016,6 +1016,8 @@ namespace WindowsFormsApp1
             br.BaseStream.Seek(0, SeekOrigin.Begin);
             byte[] pf1 = new byte[Convert.ToInt32(len)];
             pf1 = br.ReadBytes(Convert.ToInt32(len));
+            // Closed here so that the editor can save the file again (comcode.SaveCom).
+            br.Close();
             // The file is decoded as GB18030, which covers all of GBK.
             return Encoding.GetEncoding("GB18030").GetString(pf1);
         }
