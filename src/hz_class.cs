@@ -165,8 +165,9 @@ namespace WindowsFormsApp1
         public void hzlist_init(int dotm)
         { 
             this.dotm = dotm;
-            ww = (grapW-4) / (dotm*size) ;
-            hh = (grapH-4) / (dotm*size) ;
+            // The pitch of a cell is dotm*size plus its 4-pixel gap.
+            ww = (grapW-4) / (dotm*size+4) ;
+            hh = (grapH-4) / (dotm*size+4) ;
         }
         /// <summary>
         /// Rebuilds the grid from dq[fn] and clears the selection. Nothing is loaded if the font is
