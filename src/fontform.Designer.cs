@@ -167,7 +167,6 @@ namespace WindowsFormsApp1
             this.Controls.Add(this.fontgrid);
             this.Name = "fontform";
             this.Text = "fontform";
-            this.VisibleChanged += new System.EventHandler(this.fontform_VisibleChanged);
             ((System.ComponentModel.ISupportInitialize)(this.fontgrid)).EndInit();
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();

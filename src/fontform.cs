@@ -32,9 +32,11 @@ namespace WindowsFormsApp1
             listg = Graphics.FromImage(listbmp);
             de = new fontdotedit(Graphics.FromImage(editbmp), editbox.Width);
             LoadFonts();
+            Application.Idle += Application_Idle;
         }
 
-        private void fontform_VisibleChanged(object sender, EventArgs e)
+        // A new or opened project replaces ds: the shown tab follows it once the program is idle.
+        private void Application_Idle(object sender, EventArgs e)
         {
             if (Visible && DS.getds.ds["font"] != shown) LoadFonts();
         }

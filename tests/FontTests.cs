@@ -30,8 +30,6 @@ namespace Tests
             {
                 File.Delete("../work/customerfont.json");
                 foreach (string f in Directory.GetFiles("../out", "font*.bin")) File.Delete(f);
-                App.Main.tabControl1.SelectedIndex = 0;
-                App.Pump(100);
                 App.Main.tabControl1.SelectedTab = App.Main.tabControl1.TabPages.Cast<TabPage>().First(t => (string)t.Tag == "font");
                 App.Pump(100);
             });
