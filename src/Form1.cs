@@ -292,6 +292,7 @@ namespace WindowsFormsApp1
             DS.getds.Saveini();
             designform.Clear();
             codeform.clearnr();
+            fontform.LoadFonts();
             PageSelect(FirstPage());
         }
 
@@ -309,6 +310,7 @@ namespace WindowsFormsApp1
             LoadProject();
             DS.getds.setzipfile(file);
             designform.Clear();
+            fontform.LoadFonts();
             PageSelect(FirstPage());
         }
 

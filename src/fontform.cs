@@ -17,8 +17,6 @@ namespace WindowsFormsApp1
         internal fontdotedit de;
         private Bitmap listbmp, editbmp;
         private Graphics listg;
-        // The ds["font"] the grid shows: a new or opened project brings another one.
-        private JToken shown;
         private bool loading = false;
         private List<string> fontkeys = new List<string>();
 
@@ -32,13 +30,6 @@ namespace WindowsFormsApp1
             listg = Graphics.FromImage(listbmp);
             de = new fontdotedit(Graphics.FromImage(editbmp), editbox.Width);
             LoadFonts();
-            Application.Idle += Application_Idle;
-        }
-
-        // A new or opened project replaces ds: the shown tab follows it once the program is idle.
-        private void Application_Idle(object sender, EventArgs e)
-        {
-            if (Visible && DS.getds.ds["font"] != shown) LoadFonts();
         }
 
         /// <summary>
@@ -47,11 +38,10 @@ namespace WindowsFormsApp1
         public void LoadFonts()
         {
             loading = true;
-            shown = DS.getds.ds["font"];
             fontgrid.Rows.Clear();
             fontsel.Items.Clear();
             fontkeys.Clear();
-            foreach (JProperty p in ((JObject)shown).Properties())
+            foreach (JProperty p in ((JObject)DS.getds.ds["font"]).Properties())
             {
                 JToken f = p.Value;
                 fontgrid.Rows.Add(p.Name, Convert.ToString(f["name"]), Convert.ToString(f["t"]), Convert.ToString(f["dotm"]),
