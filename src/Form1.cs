@@ -282,8 +282,10 @@ namespace WindowsFormsApp1
             DS.getds.initmodel(Convert.ToString(DS.getds.ds["ini"]["model"]));
             DS.getds.setzipfile("");
             DS.getds.Saveini();
+            DS.getds.ispicadded = 1;
             designform.Clear();
             codeform.clearnr();
+            pageids = new pageids(32);
             PageSelect(FirstPage());
         }
 
@@ -297,10 +299,16 @@ namespace WindowsFormsApp1
 
         public void OpenProject(string file)
         {
+            // The scripts of the project being replaced go, as in NewProject, and so do its unsaved
+            // edits: PageSelect would otherwise save the open script over the archive's.
+            foreach (string f in Directory.GetFiles("../work/app1/", "page*.sc")) File.Delete(f);
             ZipHelper.UnZip(file, "../work/");
             LoadProject();
             DS.getds.setzipfile(file);
+            DS.getds.ispicadded = 1;
             designform.Clear();
+            Setedit(false);
+            pageids = new pageids(32);
             PageSelect(FirstPage());
         }
 
@@ -360,6 +368,9 @@ namespace WindowsFormsApp1
             DS.getds.DelPage(designform.selpage);
             string nn = DS.getds.GetLastPage();
             if (nn == "255") nn = "0";
+            // The deleted page's script is not saved back, and the history no longer leads to it.
+            Setedit(false);
+            pageids = new pageids(32);
             PageSelect(nn);
         }
 
@@ -449,6 +460,8 @@ namespace WindowsFormsApp1
             if (path == null || DS.getds.ChkNet()) return;
             pageimp pi = new pageimp();
             pi.DownloadJson(path);
+            // An empty reply (a wrong path) leaves no page: chkcom then says the page file is missing.
+            if (pi.p == null) pi = new pageimp();
             ImportPage(pi);
         }
 
