@@ -21,7 +21,10 @@ Usage:
       write a stand-in firmware file: LE uint32 at 4 = phd chars (low two bytes), at 8 = version,
       at 12 = payload length; payload (0xFF, with a short text at its start) from byte 256.
 
-Serial page N (rcpg, bup) is flash[rombase + N*4096], i.e. rom.bin bytes N*4096..N*4096+4095.
+Serial page N (rcpg, bup) is flash[rombase + N*4096], i.e. rom.bin bytes N*4096..N*4096+4095;
+rcpg(first,count) answers pages first..first+count-1. rom_work answers one character per 32 KB
+block of the ROM area (flash from rombase). A mode-131 file (the TF card) is installed at once,
+as the panel would on restart: its header sets the version, its payload the firmware.
 """
 import argparse, functools, hashlib, json, mmap, operator, os, re, struct, sys, threading
 import time, tty, urllib.parse, urllib.request
@@ -121,9 +124,10 @@ class Panel:
         if name == "getsn":
             return "[S03:%s%s]" % (self.uid, self.phd)
         if name == "rcpg":
-            first, last = num(args[0]), num(args[1])
+            # rcpg(first, count): comsync asks rcpg(2, pgs - 2) and compares pages 2..pgs-1.
+            first, count = num(args[0]), num(args[1])
             out = ""
-            for pg in range(first, last + 1):
+            for pg in range(first, first + count):
                 p = self.page(pg)
                 if p is not None:
                     out += "%X:%X-%X|" % (pg, get_crc(p), get_crc2(p))
@@ -143,8 +147,9 @@ class Panel:
             self.mask += args[1] if len(args) > 1 else ""
             return "OK:wifiup_addstr %d" % len(self.mask)
         if name == "rom_work":
+            # One character per 32 KB block of the ROM area; blocks past the staged copy are '0'.
             out = ""
-            for i in range(0, len(self.staged), BLOCK):
+            for i in range(0, self.size - self.rombase, BLOCK):
                 blk = self.staged[i:i + BLOCK]
                 o = self.rombase + i
                 out += "0" if bytes(self.flash[o:o + len(blk)]) == blk else "1"
@@ -162,8 +167,11 @@ class Panel:
                 d = self.staged = data[:ln * 512]
             elif mode == 130:    # panel firmware
                 d = self.firmware = data[:ln]
-            elif mode == 131:    # firmware file on the TF card
-                d = self.tffile = data[:ln]
+            elif mode == 131:    # firmware file on the TF card (header and payload as firmware<gjwb>.bin);
+                d = self.tffile = data[:ln]   # the panel installs it on restart: done here at once
+                if len(d) >= 256:
+                    self.fwinfo, self.ver, n = struct.unpack_from("<III", d, 4)
+                    self.firmware = d[256:256 + n]
             elif mode == 132:    # only the 32 KB blocks marked '1' in the mask, into flash at addr
                 n = 0
                 for i, c in enumerate(self.mask):
