@@ -566,9 +566,9 @@ namespace WindowsFormsApp1
                 /// 
 
                 mx = e.X;
-                pcomg.x1 = mx;
+                pcomg.x1 = pcomg.x2 = mx;
                 my = e.Y;
-                pcomg.y1 = my;
+                pcomg.y1 = pcomg.y2 = my;
 
 
                 this.mstatus = 2;
