@@ -317,8 +317,7 @@ namespace WindowsFormsApp1
                 drow["id"] = HashString(rstr);
                 drow["slang"] = rstr;
                 drow["type"] = ntype;
-                // Bytes, as in loadpagenstring: a two-character Chinese text such as "按钮" is kept.
-                if(retLen>2)
+                if(rstr.Length>2)
                 table.Rows.Add(drow);
 
                 addr = addr + retLen + 1;

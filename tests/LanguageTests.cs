@@ -63,7 +63,7 @@ namespace Tests
             {
                 langform f = Open();
                 Assert.Equal("page0", Rows(f, "Hello world").Single().Cells["type"].Value);
-                Assert.Equal("button", Rows(f, "按钮").Single().Cells["type"].Value);
+                Assert.Equal("button", Rows(f, "按钮文字").Single().Cells["type"].Value);
                 Type(f, Rows(f, "Hello world")[0], "lang1", "Bonjour");
                 f.langname[1].Text = "French";
                 f.langqy[1].Checked = true;
@@ -98,7 +98,7 @@ namespace Tests
                 Handler(f, "filterbutton_Click", null);
                 Assert.Equal(new object[] { "Hello world" }, f.dg.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["slang"].Value));
                 f.filterop.Text = "IN";
-                f.filtervalue.Text = "Welcome, 按钮";
+                f.filtervalue.Text = "Welcome, 按钮文字";
                 Handler(f, "filterbutton_Click", null);
                 Assert.Equal(2, f.dg.Rows.Count);
                 f.filtervalue.Text = "";
@@ -127,7 +127,7 @@ namespace Tests
                 Handler(f, "fillbutton_Click", f.fillbutton[2]);
                 Assert.All(Rows(f, "Hello world"), r => Assert.Equal("Hallo Welt", r.Cells["lang2"].Value));
                 Assert.Equal("Welcome", Rows(f, "Welcome")[0].Cells["lang2"].Value);
-                Assert.Equal("按钮", Rows(f, "按钮")[0].Cells["lang2"].Value);
+                Assert.Equal("按钮文字", Rows(f, "按钮文字")[0].Cells["lang2"].Value);
                 Assert.Equal(DBNull.Value, Rows(f, "Welcome")[0].Cells["lang1"].Value);
 
                 Handler(f, "clearbutton_Click", f.clearbutton[2]);

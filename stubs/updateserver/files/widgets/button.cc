@@ -8,7 +8,7 @@ int draw()
         box(x1, y1, x2, y2, 0xFFFF);
     }
     if (text == "") {
-        ds(x1 + 4, y1 + 4, "按钮");
+        ds(x1 + 4, y1 + 4, "按钮文字");
     } else {
         ds(x1 + 4, y1 + 4, text);
     }

@@ -6,7 +6,7 @@ int draw()
         pic(x1, y1, pic);
     } else {
         box(x1, y1, x2, y2, 0x8410);
-        ds(x1 + 2, y1 + 2, "图片");
+        ds(x1 + 2, y1 + 2, "无图片");
     }
     return 0;
 }
