@@ -249,7 +249,6 @@ namespace WindowsFormsApp1
             this.piclist.Dock = System.Windows.Forms.DockStyle.Fill;
             this.piclist.GridLines = true;
             this.piclist.HideSelection = false;
-            this.piclist.HotTracking = true;
             this.piclist.HoverSelection = true;
             this.piclist.Items.AddRange(new System.Windows.Forms.ListViewItem[] {
             listViewItem1});

@@ -128,7 +128,7 @@ namespace WindowsFormsApp1
             string workDir = Directory.GetCurrentDirectory();
             // This is the parent of the working directory plus work\pic, the same place as the
             // relative ../work/pic/ used for copying.
-            int slashIndex = workDir.LastIndexOf("\\");
+            int slashIndex = workDir.LastIndexOf(Path.DirectorySeparatorChar);
             string parentDir = slashIndex >= 0 ? workDir.Substring(0, slashIndex) : workDir;
             string protectedPicPath = Path.Combine(parentDir, "work", "pic");
 
@@ -442,10 +442,10 @@ namespace WindowsFormsApp1
                     string sourcePath;
                     sourcePath = picFilePath.SelectedPath;
                     //首帧文件
-                    string firstFramePath = sourcePath + "\\Image1.jpg";
+                    string firstFramePath = Path.Combine(sourcePath, "Image1.jpg");
                     string sFile = Directory.GetCurrentDirectory();
-                    int idx = sFile.LastIndexOf("\\");
-                    sFile = sFile.Substring(0, idx) + "\\" + InternalPicDirectory;
+                    int idx = sFile.LastIndexOf(Path.DirectorySeparatorChar);
+                    sFile = sFile.Substring(0, idx) + Path.DirectorySeparatorChar + InternalPicDirectory.Replace('\\', Path.DirectorySeparatorChar);
 
                     // The length check keeps Substring in range. The prefix compare ignores case.
                     if (firstFramePath.Length >= sFile.Length)
