@@ -357,6 +357,8 @@ namespace WindowsFormsApp1
         public void SetModel(string model)
         {
             DS.getds.initmodel(model);
+            // phd follows the model; RepairJson sets famode and the ROM start from it.
+            DS.getds.RepairJson();
             DS.getds.rebuildX2Y2();
             DS.getds.Saveini();
             designform.PageListSelect(designform.selpage);

@@ -43,10 +43,13 @@ namespace Tests
         static void Dialog(string handler, Action<CommonDialog> answer)
         {
             Timer t = new Timer { Interval = 100 };
+            int shown = 0;
             t.Tick += (s, e) =>
             {
+                // Answered a second after it shows: closing it sooner deadlocks Mono's dialog with
+                // its own thumbnail thread.
                 Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.GetType().Name == "DialogForm");
-                if (f == null) return;
+                if (f == null || !f.Visible || ++shown < 10) return;
                 t.Dispose();
                 answer((CommonDialog)F(f, "owner"));
             };
@@ -57,13 +60,13 @@ namespace Tests
         static void Add(params string[] files) => Dialog("skinButton1_Click", d =>
         {
             ((ComboBox)F(d, "fileNameComboBox")).Text = string.Join(" ", files.Select(x => "\"" + Path.Combine(Src, x) + "\""));
-            ((Button)F(d, "openSaveButton")).PerformClick();
+            typeof(FileDialog).GetMethod("OnClickOpenSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(d, new object[] { null, EventArgs.Empty });
         });
 
         static void AddVideo(string dir) => Dialog("skinButton6_Click", d =>
         {
             ((FolderBrowserDialog)d).SelectedPath = dir;
-            ((Button)F(d, "okButton")).PerformClick();
+            typeof(FolderBrowserDialog).GetMethod("OnClickOKButton", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(d, new object[] { null, EventArgs.Empty });
         });
 
         static void Select(int row)
@@ -239,7 +242,6 @@ namespace Tests
             App.Run(() =>
             {
                 App.Main.SetModel("sHMIctrlESP32W70");
-                DS.getds.Loadini();  // as the next start loads the saved project
                 P.initpicbyjosn();
                 Assert.True(((Control)F(P, "skinButton6")).Visible);
 
