@@ -21,7 +21,7 @@ fi
 if [ -z "$(ls $R/work/com)" ]; then
     sercom=$(curl -sf http://download.example/ser.json | python3 -c 'import json,sys; print(json.load(sys.stdin)["sercom"])')
     curl -sf -o $R/package.zip http://updates.example/shmictrl/$sercom
-    unzip -oq $R/package.zip -d $R/work/com
+    python3 -m zipfile -e $R/package.zip $R/work/com
 fi
 cd $R/bin
 LD_PRELOAD=$OLDPWD/stubs/panel/ptyfix.so MONO_IOMAP=all exec mono PanelDesigner.exe

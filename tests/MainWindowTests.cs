@@ -147,7 +147,7 @@ namespace Tests
                 TextEditorControlType(App.Main.codeform.cedit, "start();", "\r\ns");
                 Assert.True(App.Main.p2.Visible);
                 foreach (char c in "ysi") Call(App.Main, "lb1_KeyPress", null, new KeyPressEventArgs(c));
-                Assert.Equal(1, App.Main.lb1.Items.Count);
+                Assert.Single(App.Main.lb1.Items);
                 Assert.Equal("系统函数", App.Main.lsm.Text);
                 Call(App.Main, "lb1_KeyDown", null, new KeyEventArgs(Keys.Enter));
                 Assert.False(App.Main.p2.Visible);
