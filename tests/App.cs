@@ -72,6 +72,12 @@ namespace Tests
             ZipFile.ExtractToDirectory(zip, Path.Combine(Root, "work", "com"));
         }
 
+        /// <summary>Calls a form's handler or method, private ones included.</summary>
+        public static void Call(object target, string method, params object[] args)
+        {
+            target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(target, args);
+        }
+
         public static string Get(string url)
         {
             try { return new WebClient().DownloadString(url); }

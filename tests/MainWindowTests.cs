@@ -11,25 +11,20 @@ namespace Tests
 {
     public class MainWindowTests
     {
-        internal static void Call(object target, string method, params object[] args)
-        {
-            target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(target, args);
-        }
-
         /// <summary>Places a widget of the class as a click in the toolbox does.</summary>
         internal static void Place(string cls)
         {
             ListView box = App.Main.comlistview;
             box.SelectedItems.Clear();
             box.Items.Cast<ListViewItem>().First(i => (string)i.Tag == cls).Selected = true;
-            Call(App.Main, "comlistview_Click", box, EventArgs.Empty);
+            App.Call(App.Main, "comlistview_Click", box, EventArgs.Empty);
         }
 
         /// <summary>A mouse click on the canvas at (x, y).</summary>
         internal static void Click(int x, int y)
         {
-            Call(App.Main.designform, "pb1_MouseDown", null, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
-            Call(App.Main.designform, "pb1_MouseUp", null, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+            App.Call(App.Main.designform, "pb1_MouseDown", null, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+            App.Call(App.Main.designform, "pb1_MouseUp", null, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
         }
 
         internal static JToken Saved(string com)
@@ -103,10 +98,10 @@ namespace Tests
                 Click(50, 70);
                 d_ChangeStatus();
                 Assert.True(App.Main.ctrlCMenuItem.Enabled);
-                Call(App.Main, "ctrlCMenuItem_Click", null, EventArgs.Empty);
+                App.Call(App.Main, "ctrlCMenuItem_Click", null, EventArgs.Empty);
                 d_ChangeStatus();
                 Assert.True(App.Main.ctrlVMenuItem.Enabled);
-                Call(App.Main, "ctrlVMenuItem_Click", null, EventArgs.Empty);
+                App.Call(App.Main, "ctrlVMenuItem_Click", null, EventArgs.Empty);
                 Assert.NotNull(Saved("t2"));
                 Assert.Equal((string)Saved("t1")["comclass"], (string)Saved("t2")["comclass"]);
                 Assert.Contains("class t2=loadcom(text);", App.Main.codeform.cedit.Text);
@@ -126,7 +121,7 @@ namespace Tests
             {
                 Place("button");
                 Click(50, 30);
-                Call(App.Main.designform, "pb1_DoubleClick", null, EventArgs.Empty);
+                App.Call(App.Main.designform, "pb1_DoubleClick", null, EventArgs.Empty);
                 Assert.Equal("code", App.Main.tabControl1.SelectedTab.Tag);
                 string text = App.Main.codeform.cedit.Text;
                 Assert.Contains("void b1.onclick()", text);
@@ -146,10 +141,10 @@ namespace Tests
                 App.Pump();
                 TextEditorControlType(App.Main.codeform.cedit, "start();", "\r\ns");
                 Assert.True(App.Main.p2.Visible);
-                foreach (char c in "ysi") Call(App.Main, "lb1_KeyPress", null, new KeyPressEventArgs(c));
+                foreach (char c in "ysi") App.Call(App.Main, "lb1_KeyPress", null, new KeyPressEventArgs(c));
                 Assert.Single(App.Main.lb1.Items);
                 Assert.Equal("系统函数", App.Main.lsm.Text);
-                Call(App.Main, "lb1_KeyDown", null, new KeyEventArgs(Keys.Enter));
+                App.Call(App.Main, "lb1_KeyDown", null, new KeyEventArgs(Keys.Enter));
                 Assert.False(App.Main.p2.Visible);
                 Assert.Contains("start();\r\nsysinfo\r\n", App.Main.codeform.cedit.Text);
             });

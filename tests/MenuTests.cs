@@ -17,10 +17,7 @@ namespace Tests
         static object Get(object o, string field) =>
             o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 
-        static void Call(object o, string method, params object[] args) =>
-            o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
-
-        static void Handler(string name) => Call(App.Main, name, null, EventArgs.Empty);
+        static void Handler(string name) => App.Call(App.Main, name, null, EventArgs.Empty);
 
         /// <summary>Clicks the menu item with this text, as a user would.</summary>
         static void Click(string text)
@@ -184,9 +181,9 @@ namespace Tests
                 Place("b3", 300, 120, 369, 149);
                 App.Main.ReflushData();
                 // A box drawn round all three: b1, the first, is the reference.
-                Call(d, "pb1_MouseDown", null, new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0));
-                Call(d, "pb1_MouseMove", null, new MouseEventArgs(MouseButtons.Left, 1, 470, 300, 0));
-                Call(d, "pb1_MouseUp", null, new MouseEventArgs(MouseButtons.Left, 1, 470, 300, 0));
+                App.Call(d, "pb1_MouseDown", null, new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0));
+                App.Call(d, "pb1_MouseMove", null, new MouseEventArgs(MouseButtons.Left, 1, 470, 300, 0));
+                App.Call(d, "pb1_MouseUp", null, new MouseEventArgs(MouseButtons.Left, 1, 470, 300, 0));
 
                 Click("左对齐");
                 Click("垂直等距");

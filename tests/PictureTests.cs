@@ -31,13 +31,10 @@ namespace Tests
             }
         }
 
-        static void Call(object o, string method, params object[] args) =>
-            o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
-
-        static void Click(object o, string handler) => Call(o, handler, null, EventArgs.Empty);
+        static void Click(object o, string handler) => App.Call(o, handler, null, EventArgs.Empty);
 
         static void Mouse(object c, string handler, int x, int y) =>
-            Call(c, "pictureBox1_Mouse" + handler, null, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+            App.Call(c, "pictureBox1_Mouse" + handler, null, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
 
         /// <summary>Runs a handler while a timer answers the dialog it opens.</summary>
         static void Dialog(string handler, Action<CommonDialog> answer)

@@ -51,9 +51,6 @@ namespace Tests
         private static JToken Stored(string com, string attr) =>
             JObject.Parse(File.ReadAllText("../work/project.ini"))["app"]["page"]["0"]["com"][com]["attr"][attr]?["val"];
 
-        private static void Call(object target, string method, params object[] args) =>
-            target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);
-
         [Fact]
         public void SelectingButtonShowsItsAttributes()
         {
@@ -154,7 +151,7 @@ namespace Tests
             {
                 Select("b1");
                 Pg.namebox.Text = "ok";
-                Call(Pg, "namebox_KeyDown", Pg.namebox, new KeyEventArgs(Keys.Enter));
+                App.Call(Pg, "namebox_KeyDown", Pg.namebox, new KeyEventArgs(Keys.Enter));
                 App.Pump();
                 Assert.Contains("class ok=loadcom(button);", App.Main.codeform.cedit.Text);
                 Assert.DoesNotContain("class b1=", App.Main.codeform.cedit.Text);
@@ -162,7 +159,7 @@ namespace Tests
                 Assert.Equal("ok", Pg.namebox.Text);
                 // A name already on the page is refused and the old name shown again.
                 Pg.namebox.Text = "b2";
-                Call(Pg, "namebox_KeyDown", Pg.namebox, new KeyEventArgs(Keys.Enter));
+                App.Call(Pg, "namebox_KeyDown", Pg.namebox, new KeyEventArgs(Keys.Enter));
                 Assert.Equal("ok", Pg.namebox.Text);
                 Assert.Equal("button", Convert.ToString(DS.getds.ds["app"]["page"]["0"]["com"]["b2"]["comclass"]));
                 Assert.NotNull(DS.getds.ds["app"]["page"]["0"]["com"]["ok"]);
@@ -188,7 +185,7 @@ namespace Tests
             Start("button");
             App.Run(() =>
             {
-                Call(Pg.grid, "OnCellContentClick", new DataGridViewCellEventArgs(1, Row("onclick").Index));
+                App.Call(Pg.grid, "OnCellContentClick", new DataGridViewCellEventArgs(1, Row("onclick").Index));
                 Assert.Equal("code", App.Main.tabControl1.SelectedTab.Tag);
                 Assert.Contains("void b1.onclick()", App.Main.codeform.cedit.Text);
             });
