@@ -440,8 +440,8 @@ namespace WindowsFormsApp1
             if (selcomname == "") return;
 
             DS.getds.PageRemoveCom(selpage, selcomname);
-            selcomname = "page";
-            comclass = "page";
+            selcomname = "";
+            comclass = "";
             // The control list is rebuilt before saving, so the deleted control no longer appears
             // in the code view.
             fatherForm.codeform.p.RebuileLoadCom();
@@ -714,10 +714,10 @@ namespace WindowsFormsApp1
                         {
 
                             DS.getds.PageRemoveCom(selpage, selcomname);
-                            // After a delete, the selection falls back to the page itself, so
-                            // double-click and the copy state keep a valid target.
-                            selcomname = "page";
-                            comclass = "page";
+                            // After a delete nothing is selected, so keys, copy and double-click
+                            // no longer reach the removed control.
+                            selcomname = "";
+                            comclass = "";
                             fatherForm.codeform.p.RebuileLoadCom();
                             DS.getds.Saveini();
                             bb = true;
@@ -783,8 +783,9 @@ namespace WindowsFormsApp1
                         {
 
                             pcomg.DelAllSelectCom(selpage);
-                            selcomname = "page";
-                            comclass = "page";
+                            pcomg.Clear();
+                            selcomname = "";
+                            comclass = "";
                             fatherForm.codeform.p.RebuileLoadCom();
                             DS.getds.Saveini();
                             bb = true;

@@ -201,6 +201,51 @@ namespace Tests
             });
         }
 
+        /// <summary>
+        /// After a widget is deleted (toolbar) and a box-selected group (Del), arrow keys, 复制/粘贴,
+        /// 复制当前控件 and 左对齐 reach no removed widget and leave the others as they are.
+        /// </summary>
+        [Fact]
+        public void AfterDeletesKeysCopyAndAlignLeaveTheRestAlone()
+        {
+            App.NewProject();
+            App.Run(() =>
+            {
+                design d = App.Main.designform;
+                App.Main.tabControl1.SelectedIndex = 0;
+                foreach (int i in new[] { 1, 2, 3, 4 }) d.ComListSelect("button");
+                Place("b1", 10, 10, 59, 39);
+                Place("b2", 100, 60, 139, 89);
+                Place("b3", 300, 120, 369, 149);
+                Place("b4", 10, 200, 59, 229);
+                App.Main.ReflushData();
+                Clipboard.Clear();
+                string b4 = Pages["0"]["com"]["b4"].ToString();
+                void KeysCopyPaste()
+                {
+                    d.design_KeyDown(d, new KeyEventArgs(Keys.Right));
+                    Handler("ctrlCMenuItem_Click");
+                    Handler("ctrlVMenuItem_Click");
+                    d.pgtool_copycom_Click(null, EventArgs.Empty);
+                }
+
+                MainWindowTests.Click(30, 20);
+                d.pgtool_delcom_Click(null, EventArgs.Empty);
+                KeysCopyPaste();
+                Assert.Equal(new[] { "app", "page", "b2", "b3", "b4" }, ((JObject)Pages["0"]["com"]).Properties().Select(p => p.Name));
+
+                App.Call(d, "pb1_MouseDown", null, new MouseEventArgs(MouseButtons.Left, 1, 90, 50, 0));
+                App.Call(d, "pb1_MouseMove", null, new MouseEventArgs(MouseButtons.Left, 1, 400, 160, 0));
+                App.Call(d, "pb1_MouseUp", null, new MouseEventArgs(MouseButtons.Left, 1, 400, 160, 0));
+                Assert.Equal(2, d.pcomg.ht.Count);
+                d.design_KeyDown(d, new KeyEventArgs(Keys.Delete));
+                KeysCopyPaste();
+                Click("左对齐");
+                Assert.Equal(new[] { "app", "page", "b4" }, ((JObject)Pages["0"]["com"]).Properties().Select(p => p.Name));
+                Assert.Equal(b4, Pages["0"]["com"]["b4"].ToString());
+            });
+        }
+
         [Fact]
         public void ExportedPageBringsWidgetsScriptAndPicturesIntoAnotherProject()
         {
