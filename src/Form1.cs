@@ -247,7 +247,7 @@ namespace WindowsFormsApp1
         /// <summary>The list has the focus while the word is typed on: the characters go to the script.</summary>
         private void lb1_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (e.KeyChar <= ' ') return;
+            if (e.KeyChar < ' ') return;
             e.Handled = true;
             codeform.cedit.ActiveTextAreaControl.TextArea.InsertChar(e.KeyChar);
         }

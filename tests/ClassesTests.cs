@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using System.Windows.Forms;
 using ICSharpCode.TextEditor.Document;
 using Newtonsoft.Json.Linq;
 using WindowsFormsApp1;
@@ -100,6 +102,11 @@ namespace Tests
                 var folds = App.Main.codeform.cedit.Document.FoldingManager.FoldMarkers
                     .Select(f => f.FoldType + " " + f.StartLine + "-" + f.EndLine).ToList();
                 Assert.Equal(new[] { "TypeBody 3-6", "TypeBody 2-7", "Region 0-8" }, folds);
+                // A right-click shows code.cs's menu: Mono's TextBox menu would come first.
+                TextBox box = App.Main.codeform.cedit.Controls.OfType<TextBox>().First();
+                Assert.Null(typeof(Control).GetField("context_menu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
+                box.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "当前代码格式化").PerformClick();
+                Assert.Equal(CSharpFormatHelper.FormatCSharpCode(Script), App.Main.codeform.cedit.Text);
             });
         }
     }

@@ -147,6 +147,12 @@ namespace Tests
                 App.Call(App.Main, "lb1_KeyDown", null, new KeyEventArgs(Keys.Enter));
                 Assert.False(App.Main.p2.Visible);
                 Assert.Contains("start();\r\nsysinfo\r\n", App.Main.codeform.cedit.Text);
+                // A space typed into the list goes into the script and ends the word.
+                TextEditorControlType(App.Main.codeform.cedit, "sysinfo", "\r\nlet");
+                Assert.True(App.Main.p2.Visible);
+                App.Call(App.Main, "lb1_KeyPress", null, new KeyPressEventArgs(' '));
+                Assert.False(App.Main.p2.Visible);
+                Assert.Contains("sysinfo\r\nlet \r\n", App.Main.codeform.cedit.Text);
             });
         }
 

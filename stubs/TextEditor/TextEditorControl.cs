@@ -104,6 +104,8 @@ namespace ICSharpCode.TextEditor
         {
             base.OnContextMenuStripChanged(e);
             box.ContextMenuStrip = ContextMenuStrip;
+            // Mono's TextBox shows its own menu (Undo, Cut, ...) before any strip unless it is dropped.
+            box.ContextMenu = null;
         }
 
         protected override void OnGotFocus(EventArgs e)
