@@ -362,6 +362,7 @@ namespace WindowsFormsApp1
             DS.getds.rebuildX2Y2();
             DS.getds.Saveini();
             designform.PageListSelect(designform.selpage);
+            picform.vvideo();
             Setedit(true);
         }
 

@@ -159,10 +159,10 @@ namespace WindowsFormsApp1
             // Tag "0" means disconnected and "1" means connected.
             if (Convert.ToString(button2.Tag) == "0")
             {
-                ComDevice.PortName = comnum.Text;
-                ComDevice.BaudRate = Convert.ToInt32(btl.Text);
                 try
                 {
+                    ComDevice.PortName = comnum.Text;
+                    ComDevice.BaudRate = Convert.ToInt32(btl.Text);
                     ComDevice.Open();
                     button2.Tag = "1";
                     button2.Text = "断开";

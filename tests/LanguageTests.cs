@@ -13,7 +13,7 @@ namespace Tests
     {
         /// <summary>
         /// A new project with a button on page 0 and the given lines in its script, compiled as
-        /// 编译控件 and 编译运行 compile it; no saved translations.
+        /// 编译运行 alone compiles it (no ../work/com.bin before); no saved translations.
         /// </summary>
         private static void Compile(string lines)
         {
@@ -21,11 +21,11 @@ namespace Tests
             App.Run(() =>
             {
                 File.Delete("../work/language.bin");
+                File.Delete("../work/com.bin");
                 App.Main.designform.ComListSelect("button");
                 App.Main.codeform.p.RebuileLoadCom();
                 App.Main.codeform.cedit.Text = App.Main.codeform.cedit.Text.Replace("start();", lines + "\r\nstart();");
                 App.Main.codeform.p.SavePro();
-                Assert.True(DS.getds.CompileAllCom(App.Main));
                 DS.getds.makepageval();
                 Assert.DoesNotContain("ERROR:", DS.getds.CompileRunCmd(" /a app1 1"));
             });

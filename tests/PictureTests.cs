@@ -238,8 +238,8 @@ namespace Tests
             Fresh();
             App.Run(() =>
             {
+                Assert.False(((Control)F(P, "skinButton6")).Visible);
                 App.Main.SetModel("sHMIctrlESP32W70");
-                P.initpicbyjosn();
                 Assert.True(((Control)F(P, "skinButton6")).Visible);
 
                 AddVideo(Path.Combine(Src, "frames"));

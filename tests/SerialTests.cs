@@ -120,6 +120,10 @@ namespace Tests
                     Ctl(f, "comnum").Text = "/dev/no-such-port";
                     Click(f, "button2_Click");
                     Assert.Equal("0", b.Tag);
+                    Ctl(f, "comnum").Text = "";
+                    Click(f, "button2_Click");
+                    Assert.Equal("0", b.Tag);
+                    Assert.Equal(3, App.Messages.Count);
                     Ctl(f, "comnum").Text = panel.Pty;
                     Click(f, "button2_Click");
                     Assert.True(port.IsOpen);
