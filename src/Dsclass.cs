@@ -941,6 +941,8 @@ namespace WindowsFormsApp1
             if (jt[comname] == null) return;
             string classname=Convert.ToString(jt[comname]["comclass"]);
             string newcomname = PageAddCom(pagenn, classname);
+            // A full page creates no widget, so there is nothing to copy into.
+            if (jt[newcomname] == null) return;
             // The attributes are copied by serialising and parsing, so the copy does not share
             // objects with the original.
             jt[newcomname]["attr"] = JsonConvert.DeserializeObject<JObject>(jt[comname]["attr"].ToString());
@@ -953,6 +955,7 @@ namespace WindowsFormsApp1
             string classname = cc["comclass"].ToString();
             // The incoming comname is not used; the new widget gets a fresh name from its class.
             string newcomname = PageAddCom(pagenn, classname);
+            if (jt[newcomname] == null) return;
             jt[newcomname]["attr"] = JsonConvert.DeserializeObject<JObject>(cc["attr"].ToString());
         }
         public string PageAddCom(string pagenn, string classname)

@@ -74,9 +74,9 @@ namespace WindowsFormsApp1
             // A page without its own "dr" falls back to the shared "comlist" page attributes.
             if (moon["dr"] == null)
             {
-                moon = DS.getds.ds["app"]["comlist"]["page"]["attr"];
+                moon = DS.getds.ds["app"]["comlist"]?["page"]?["attr"];
             }
-            if (moon["dr"] == null) return;
+            if (moon?["dr"] == null) return;
             if (moon["dr"]["val"] == null) return;
             // Convert.ToByte throws if the value is not a number from 0 to 255.
             DS.getds.lcddr(Convert.ToByte(moon["dr"]["val"]));

@@ -117,6 +117,8 @@ namespace WindowsFormsApp1
  
         private void dg1_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
+            // A click on a column header comes with row -1 and names no widget.
+            if (e.RowIndex < 0) return;
             if (dg1.Columns[e.ColumnIndex].Name == "editsource")
             {
                 string name = Convert.ToString(dg1.Rows[e.RowIndex].Cells[0].Value);

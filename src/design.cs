@@ -128,8 +128,13 @@ namespace WindowsFormsApp1
         {
 
             selcomname = DS.getds.PageAddCom(selpage, classname);
+            // A full page adds no widget, and then nothing is selected.
+            if (DS.getds.ds["app"]["page"][selpage]["com"][selcomname] == null) selcomname = "";
 
             ReflushData();
+            // The new widget becomes the current one, as a click on it makes it, so the arrow
+            // keys and copy reach it.
+            if (ht.TryGetValue(selcomname, out mc)) comclass = classname;
         }
 
         /// <summary>

@@ -19,8 +19,8 @@ namespace WindowsFormsApp1
     {
         /// <summary>
         /// Scans every line once and pairs openers with closers through one stack shared by
-        /// #region, braces and "/// &lt;summary&gt;", so a closer pops whatever opener was pushed
-        /// last, whatever its kind.
+        /// #region, braces and "/// &lt;summary&gt;", so a brace or #endregion pops whatever opener
+        /// was pushed last, whatever its kind.
         /// </summary>
         public List<FoldMarker> GenerateFoldMarkers(IDocument document, string fileName, object parseInformation)
         {
@@ -65,7 +65,11 @@ namespace WindowsFormsApp1
                 }
 
                 if (b.Trim().StartsWith("/// <summary>")) startLines.Push(i);
-                if (b.Trim().StartsWith("/// <returns>") && startLines.Count > 0)
+                // A summary fold ends at "/// <returns>", or at the last "///" line when the
+                // comment has none, and only pops a summary line.
+                bool docend = b.Trim().StartsWith("///") && (i + 1 == document.TotalNumberOfLines || !document.GetText(document.GetLineSegment(i + 1)).Trim().StartsWith("///"));
+                if ((b.Trim().StartsWith("/// <returns>") || docend) && startLines.Count > 0
+                    && document.GetText(document.GetLineSegment(startLines.Peek())).Trim().StartsWith("/// <summary>"))
                 {
                     int last = startLines.Pop();
                     // The fold label is the line after "/// <summary>" with its leading spaces and

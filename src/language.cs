@@ -279,6 +279,7 @@ namespace WindowsFormsApp1
 
         public void loadcomstring()
         {
+            if (!File.Exists("../work/com.bin")) return;
             combin =File.ReadAllBytes("../work/com.bin");
             if (combin.Length == 0) return;
             for (int i = 0; i < 128; i++)

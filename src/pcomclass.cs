@@ -102,7 +102,7 @@ namespace WindowsFormsApp1
                 g.FillRectangle(mb, x1, y2 - vbsize, vbsize, vbsize);
                 g.FillRectangle(mb, x2 - vbsize, y2 - vbsize, vbsize, vbsize);
             }
-            g.DrawString(comname, new Font("Arial", 16), new SolidBrush(selectcolor), x1, y1);
+            using (Font font = new Font("Arial", 16)) g.DrawString(comname, font, selectbrush, x1, y1);
             
             selectbrush.Dispose();
             selectbrush2.Dispose();
@@ -355,7 +355,7 @@ namespace WindowsFormsApp1
                         JProperty p = (JProperty)j1;
                         if (rv[p.Name] != null)
                         {
-                            if (rv[p.Name] == j.Value.rv[p.Name])
+                            if (JToken.DeepEquals(rv[p.Name], j.Value.rv[p.Name]))
                             {
 
                             }

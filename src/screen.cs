@@ -42,12 +42,13 @@ namespace WindowsFormsApp1
         {
             LCDW = img.Width;
             LCDH = img.Height;
+            g.Dispose();
             g = Graphics.FromImage(img);
             bp = (Bitmap)img;
         }
         public void cls()
         {
-            g.FillRectangle(new SolidBrush(Color.Black), 0, 0, LCDW, LCDH);
+            g.FillRectangle(Brushes.Black, 0, 0, LCDW, LCDH);
         }
         public void initpageimage(string pagenn)
         {
@@ -65,7 +66,7 @@ namespace WindowsFormsApp1
             Bitmap p1 = new Bitmap(x2 - x1, y2 - y1);
             Graphics g2 = Graphics.FromImage(p1);
             g2.DrawImage(img, 0, 0, new Rectangle(x1, y1, x2 - x1, y2 - y1), GraphicsUnit.Pixel);
-            Image p2 = Image.FromHbitmap(p1.GetHbitmap());
+            Image p2 = new Bitmap(p1);
             pg[pagenn][comname] = p2;
             g2.Dispose();
             p1.Dispose();

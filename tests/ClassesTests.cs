@@ -107,6 +107,10 @@ namespace Tests
                 Assert.Null(typeof(Control).GetField("context_menu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
                 box.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "当前代码格式化").PerformClick();
                 Assert.Equal(CSharpFormatHelper.FormatCSharpCode(Script), App.Main.codeform.cedit.Text);
+                // A summary without <returns> folds to its last line and leaves the region whole.
+                App.Main.codeform.cedit.Text = "#region a\r\n/// <summary>\r\n/// Clicks.\r\n/// </summary>\r\nvoid b1.onclick()\r\n{\r\n}\r\n#endregion";
+                Assert.Equal(new[] { "TypeBody 1-3", "TypeBody 5-6", "Region 0-7" }, App.Main.codeform.cedit.Document.FoldingManager.FoldMarkers
+                    .Select(f => f.FoldType + " " + f.StartLine + "-" + f.EndLine));
             });
         }
     }

@@ -88,6 +88,23 @@ namespace Tests
         }
 
         [Fact]
+        public void WidgetFromTheToolboxTakesKeysAndCopyAtOnce()
+        {
+            App.NewProject();
+            App.Run(() =>
+            {
+                design d = App.Main.designform;
+                Place("button");
+                Place("button");
+                d.design_KeyDown(d, new KeyEventArgs(Keys.Right));
+                Assert.Equal(11, (int)Saved("b2")["attr"]["x1"]["val"]);
+                Assert.Null(Saved("b1")["attr"]["x1"]);
+                App.Call(App.Main, "ctrlCMenuItem_Click", null, EventArgs.Empty);
+                Assert.NotNull(JObject.Parse(Clipboard.GetText())["com"]["b2"]);
+            });
+        }
+
+        [Fact]
         public void CopyAndPasteAddsACopy()
         {
             App.NewProject();

@@ -149,6 +149,11 @@ namespace Tests
                 Assert.False(File.Exists("../work/app1/page1.sc"));
                 Assert.Equal("2", App.Main.designform.selpage);
                 Assert.False(((ToolStripMenuItem)Get(App.Main, "backMenuItem")).Enabled);
+
+                // A page without its own dr loads when the widget list has no page class either.
+                ((JObject)DS.getds.ds["app"]["comlist"]).Remove("page");
+                App.Main.PageSelect("0");
+                Assert.Equal("0", App.Main.codeform.p.pagenn);
             });
         }
 
@@ -238,11 +243,37 @@ namespace Tests
                 App.Call(d, "pb1_MouseMove", null, new MouseEventArgs(MouseButtons.Left, 1, 400, 160, 0));
                 App.Call(d, "pb1_MouseUp", null, new MouseEventArgs(MouseButtons.Left, 1, 400, 160, 0));
                 Assert.Equal(2, d.pcomg.ht.Count);
+                // The group keeps the attributes its members share.
+                Assert.Equal("按钮", (string)d.pcomg.rv["text"]);
+                Assert.Null(d.pcomg.rv["x1"]);
                 d.design_KeyDown(d, new KeyEventArgs(Keys.Delete));
                 KeysCopyPaste();
                 Click("左对齐");
                 Assert.Equal(new[] { "app", "page", "b4" }, ((JObject)Pages["0"]["com"]).Properties().Select(p => p.Name));
                 Assert.Equal(b4, Pages["0"]["com"]["b4"].ToString());
+            });
+        }
+
+        /// <summary>
+        /// A page of 64 (app, page and 62 widgets) takes no widget from the toolbox, 复制当前控件 or
+        /// a paste, and then nothing is selected.
+        /// </summary>
+        [Fact]
+        public void FullPageTakesNoMoreWidgets()
+        {
+            App.NewProject();
+            App.Run(() =>
+            {
+                design d = App.Main.designform;
+                for (int i = 0; i < 62; i++) d.ComListSelect("button");
+                string clip = d.ht["b1"].GetClipComJson("0").ToString();
+                d.pgtool_copycom_Click(null, EventArgs.Empty);
+                Clipboard.SetText(clip);
+                Handler("ctrlVMenuItem_Click");
+                d.ComListSelect("button");
+                Assert.Equal("", d.selcomname);
+                Assert.Equal(64, Pages["0"]["com"].Count());
+                Assert.Equal(3, App.Messages.Count(m => m == "页面最多只允许64个控件。"));
             });
         }
 

@@ -229,8 +229,12 @@ namespace Tests
                 {
                     DataGridView dg = Find<DataGridView>(tool, "dg1");
                     int row = dg.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells[0].Value == "text").Index;
-                    typeof(comtool).GetMethod("dg1_CellContentClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                        .Invoke(tool, new object[] { dg, new DataGridViewCellEventArgs(dg.Columns["editsource"].Index, row) });
+                    MethodInfo click = typeof(comtool).GetMethod("dg1_CellContentClick", BindingFlags.NonPublic | BindingFlags.Instance);
+                    // The column headers name no widget.
+                    foreach (string col in new[] { "editsource", "compilecom" })
+                        click.Invoke(tool, new object[] { dg, new DataGridViewCellEventArgs(dg.Columns[col].Index, -1) });
+                    Assert.False(tool.IsDisposed);
+                    click.Invoke(tool, new object[] { dg, new DataGridViewCellEventArgs(dg.Columns["editsource"].Index, row) });
                     Assert.True(tool.IsDisposed);
                     Assert.Equal("text", App.Main.comcodeform.comname);
                     Assert.Equal("控件代码", App.Main.tabControl1.SelectedTab.Text);
