@@ -219,10 +219,12 @@ namespace WindowsFormsApp1
                         break;
                     case 2:
                         // A chunk starting with "=" restarts the reply and a chunk ending with "="
-                        // completes it. The text between may arrive in any number of chunks.
+                        // completes it; one longer than "=" that does both holds the whole reply.
+                        // The text between may arrive in any number of chunks.
                         if (content.Substring(0, 1) == "=")
                         {
                             rstr = content;
+                            if (content.Length > 1 && content.Substring(content.Length - 1) == "=") work2();
                         }
                         else
                         {
@@ -444,6 +446,8 @@ namespace WindowsFormsApp1
             button6.Enabled = true;
             button8.Enabled = true;
             button7.Enabled = false;
+            // A stop ends only the transfer it was pressed in.
+            isbreak = 0;
         }
         private void button6_Click(object sender, EventArgs e)//上传ROM数据
         {
@@ -500,7 +504,8 @@ namespace WindowsFormsApp1
             syncrom.startpg = 2;
             syncrom.endpg = (UInt16)pgs;
             status = 2;
-            if (comdelay(15))
+            // Status 0 means Stop was pressed during the wait.
+            if (comdelay(15) || status == 0)
             {
                 stopsync();
                 return;
@@ -521,6 +526,9 @@ namespace WindowsFormsApp1
                 if (!(w < 0))
                 {
                     syncrom.dqpg = w;
+                    // Cleared before each step, as in the firmware upgrade, since work3 and work4
+                    // scan all of recv.
+                    recv.Text = "";
                     status = 3;
                     sendstr("bup(" + w.ToString() + "," + syncrom.romcrc[w].ToString() + ");\r");
                     addlog("bup(" + w.ToString() + "," + syncrom.romcrc[w].ToString() + ");\r\n");
@@ -538,6 +546,7 @@ namespace WindowsFormsApp1
                         errcode = 2;
                         break;
                     }
+                    recv.Text = "";
                     status = 4;
                     byte[] bdata4k = syncrom.Get4K((ushort)w);
                     SendData(bdata4k);
@@ -560,7 +569,7 @@ namespace WindowsFormsApp1
             // Zero, so late replies are no longer dispatched to a handler.
             status = 0;
             stopsync();
-            MessageBox.Show("同步完成，需要对屏幕重新加电重启才能准确生效");
+            MessageBox.Show(errcode == 0 ? "同步完成，需要对屏幕重新加电重启才能准确生效" : "同步失败，请重新同步ROM数据。");
         }
 
         private void button7_Click(object sender, EventArgs e)//停止
@@ -652,12 +661,15 @@ namespace WindowsFormsApp1
                 // tag would otherwise match again.
                 recv.Text = "";
                 sendstr("bup(" + syncrom.dqpg.ToString() + "," + syncrom.getfircrc(i).ToString() + ");\r");
+                // A timeout, a reply for another sector or a stop marks the sector failed.
                 if (comdelay(5))
                 {
+                    syncrom.st[syncrom.dqpg] = 3;
                     break;
                 }
                 if (status == 0)
                 {
+                    syncrom.st[syncrom.dqpg] = 3;
                     break;
                 }
                 status = 4;
@@ -667,10 +679,12 @@ namespace WindowsFormsApp1
                 SendData(bdata4k);
                 if (comdelay(5))
                 {
+                    syncrom.st[syncrom.dqpg] = 3;
                     break;
                 }
                 if (status == 0)
                 {
+                    syncrom.st[syncrom.dqpg] = 3;
                     break;
                 }
                 reflushmap();
@@ -694,14 +708,14 @@ namespace WindowsFormsApp1
                 }
             }
             stopsync();
-            MessageBox.Show("固件更新完毕，由于固件更新需要占用ROM数据空间，因此请重新同步ROM数据。");
+            MessageBox.Show(写成功 ? "固件更新完毕，由于固件更新需要占用ROM数据空间，因此请重新同步ROM数据。" : "固件更新失败，请重新升级固件。");
         }
 
         public void reflushmap()
         {
             pb1.Image = new Bitmap(513,121);
             Graphics vs = Graphics.FromImage(pb1.Image);
-            vs.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.Black), 0, 0, 512, 120);
+            vs.FillRectangle(System.Drawing.Brushes.Black, 0, 0, 512, 120);
             Byte sta;
             for (int r = 0; r < 8; r++)
             {
@@ -734,7 +748,7 @@ namespace WindowsFormsApp1
                             clr = Color.Gray;
                             break;
                     }
-                    vs.DrawLine(new Pen(clr), c, r * 15, c, r * 15 + 12);
+                    using (Pen pen = new Pen(clr)) vs.DrawLine(pen, c, r * 15, c, r * 15 + 12);
                 }
             }
         }

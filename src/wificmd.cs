@@ -190,7 +190,7 @@ namespace WindowsFormsApp1
             int memsize=DS.getds.MemSize;
             // Scans back from the top for the last byte that is not 0xFF (erased flash), so the
             // trailing blank area is not uploaded. If every byte above index 0 is 0xFF, the loop
-            // ends with i = 0 and nothing is sent.
+            // ends with i = 0 and the first block is sent.
             for (i = memsize - 1; i > 0; i--)
             {
                 if (rom[i] != 0xff)
@@ -198,10 +198,12 @@ namespace WindowsFormsApp1
                     break;
                 }
             }
+            // The length runs one past the last data byte.
+            i++;
             romsize = i;
             // Rounds the upload length up to whole 32768-byte blocks. For example, a last data
-            // byte at index 70000 gives 70000 / 32768 = 2; 2 * 32768 = 65536 is below 70000, so i
-            // becomes 3 and the length is 98304.
+            // byte at index 70000 gives 70001 bytes; 70001 / 32768 = 2 and 2 * 32768 = 65536 is
+            // below 70001, so i becomes 3 and the length is 98304.
             i /= 32768;
             if (romsize > i * 32768)
                 i++;

@@ -77,9 +77,10 @@ namespace Tests
 
         /// <summary>
         /// A comsync form connected to the panel's pty. Mono never raises SerialPort.DataReceived, so a
-        /// UI-thread timer stands in for it and calls the form's Com_DataReceived when bytes are there.
+        /// UI-thread timer stands in for it and calls the form's Com_DataReceived when bytes are there;
+        /// with split, it hands each read on in two parts, as the event may fire inside a reply.
         /// </summary>
-        private static void WithPort(PanelProc panel, int mode, Action<comsync> body)
+        private static void WithPort(PanelProc panel, int mode, Action<comsync> body, bool split = false)
         {
             App.Run(() =>
             {
@@ -88,7 +89,19 @@ namespace Tests
                 SerialPort port = (SerialPort)Field(f, "ComDevice");
                 MethodInfo received = typeof(comsync).GetMethod("Com_DataReceived", BindingFlags.NonPublic | BindingFlags.Instance);
                 Timer t = new Timer { Interval = 20 };
-                t.Tick += (s, e) => { if (port.IsOpen && port.BytesToRead > 0) received.Invoke(f, new object[] { port, null }); };
+                t.Tick += (s, e) =>
+                {
+                    if (!port.IsOpen || port.BytesToRead == 0) return;
+                    if (!split)
+                    {
+                        received.Invoke(f, new object[] { port, null });
+                        return;
+                    }
+                    byte[] b = new byte[port.BytesToRead];
+                    int h = port.Read(b, 0, b.Length) / 2;
+                    if (h > 0) f.AddData(b.Take(h).ToArray());
+                    f.AddData(b.Skip(h).ToArray());
+                };
                 t.Start();
                 try
                 {
@@ -239,6 +252,70 @@ namespace Tests
                 Assert.Equal(0x414E, (int)st["fwinfo"]);
                 Assert.Equal(Flash(Rom + 1952 * 4096, fw, 256, 8192), (string)st["flash_sha1"]);
             }
+        }
+
+        /// <summary>Runs a transfer and presses 停止 once it reaches the status.</summary>
+        private static void StopAt(comsync f, int status, string handler)
+        {
+            Timer t = new Timer { Interval = 1 };
+            t.Tick += (s, e) =>
+            {
+                if ((int)Field(f, "status") != status) return;
+                t.Stop();
+                Click(f, "button7_Click");
+            };
+            t.Start();
+            try { Click(f, handler); } finally { t.Dispose(); }
+        }
+
+        /// <summary>
+        /// A stopped firmware upgrade or ROM sync says it failed and writes no version; the next
+        /// transfer runs to its end. Replies here arrive split.
+        /// </summary>
+        [Fact]
+        public void StoppedTransfersFailAndTheNextOnesRun()
+        {
+            App.NewProject();
+            Firmware("2", "NA");
+            using (PanelProc panel = new PanelProc("--serial --wifi 127.0.0.1:18091 --ver 5"))
+            {
+                WithPort(panel, 0, f =>
+                {
+                    byte[] rom = BuildRom();
+                    // Each stop waits for the reply to the step it ended, so it reaches no later command.
+                    StopAt(f, 4, "button8_Click");
+                    PumpUntil(() => Ctl(f, "recv").Text.EndsWith("]"));
+                    Assert.Equal(5, (int)panel.State["ver"]);
+                    Click(f, "button8_Click");
+                    Click(f, "button6_Click");
+                    Assert.Equal(2, f.syncrom.st[3]);
+
+                    rom[3 * 4096] ^= 1;
+                    File.WriteAllBytes("../out/rom.bin", rom);
+                    int ok = (int)panel.State["pages_ok"];
+                    StopAt(f, 2, "button6_Click");
+                    PumpUntil(() => Ctl(f, "recv").Text.EndsWith("="));
+                    Assert.Equal(ok, (int)panel.State["pages_ok"]);
+                    StopAt(f, 4, "button6_Click");
+                }, true);
+                Assert.Equal(new[] { "固件更新失败", "固件更新完毕", "同步完成", "同步失败" }, App.Messages.Select(m => m.Substring(0, m.IndexOfAny("，。".ToCharArray()))));
+                Assert.Equal(6, (int)panel.State["ver"]);
+            }
+        }
+
+        [Fact]
+        public void SectorListInOneChunkIsLoaded()
+        {
+            App.Run(() =>
+            {
+                comsync f = new comsync();
+                f.Show();
+                typeof(comsync).GetField("status", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, 2);
+                f.AddData(System.Text.Encoding.Default.GetBytes("=3:1A-2B|="));
+                App.Pump(100);
+                Assert.Equal(0x1Au, f.syncrom.crc[3]);
+                f.Close();
+            });
         }
 
         [Fact]

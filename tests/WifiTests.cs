@@ -95,6 +95,12 @@ namespace Tests
                 Click(f, "button3_Click");
                 Assert.Equal(32768L, new FileInfo("../wwwroot/rom.bin").Length);
                 Assert.Equal(Sha1(rom), (string)panel.State["flash_sha1"]);
+                // The last data byte first in its block takes that block along.
+                rom[32768] = 0x12;
+                File.WriteAllBytes("../out/rom.bin", rom);
+                Click(f, "button3_Click");
+                Assert.Equal(65536L, new FileInfo("../wwwroot/rom.bin").Length);
+                Assert.Equal(Sha1(rom), (string)panel.State["flash_sha1"]);
             });
         }
 

@@ -27,7 +27,7 @@ block of the ROM area (flash from rombase). A mode-131 file (the TF card) is ins
 as the panel would on restart: its header sets the version, its payload the firmware.
 """
 import argparse, functools, hashlib, json, mmap, operator, os, re, struct, sys, threading
-import time, tty, urllib.parse, urllib.request
+import tty, urllib.parse, urllib.request
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
 PHDATTR = 0x56772774  # attribute word wificmd expects from a genuine panel
@@ -242,13 +242,7 @@ def serial_loop(panel, master):
                         r = panel.run(name, args)
                     except Exception as e:
                         r = "ERR:%s" % e
-                if r.startswith("="):
-                    # comsync restarts the reply on a chunk starting with "=" and ends it on a
-                    # chunk ending with "=", so the opening "=" goes out on its own first.
-                    send("=")
-                    time.sleep(0.2)
-                    send(r[1:])
-                elif r.startswith("["):
+                if r.startswith("=") or r.startswith("["):
                     send(r)
                 else:
                     send(r + "\r")
