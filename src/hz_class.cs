@@ -116,7 +116,7 @@ namespace WindowsFormsApp1
                         // right.
                         if (b >= 0x80)
                         {
-                            g.FillRectangle(new SolidBrush(Color.Green), rxx,ryy, size, size);
+                            g.FillRectangle(Brushes.Green, rxx,ryy, size, size);
                         }
                         b <<= 1;
                     }
@@ -188,7 +188,8 @@ namespace WindowsFormsApp1
                 string hznm = c1.Name.ToUpper();
                 if (hznm.Length == 4)
                 {
-                    string s11 = (string)dq[fn][hznm];
+                    // Read and written through the property itself: its key may be lower-case hex.
+                    string s11 = (string)c1.Value;
                     // A value longer than five characters must start with "0x" or the glyph is
                     // left out. A shorter value, such as the "" written by AppendHZ, gets default
                     // dots, and its generated string replaces the value in dq; it reaches the file
@@ -207,7 +208,7 @@ namespace WindowsFormsApp1
                         hzlist[hznm] = new hz_class(hznm, dotm);
                         hzlist[hznm].LoadDefaultDot();
                         s11 = hzlist[hznm].GetDotString();
-                        dq[fn][hznm] = s11;
+                        c1.Value = s11;
                         phz[js++] = hznm;
                     }
                     
@@ -718,13 +719,13 @@ namespace WindowsFormsApp1
                     return $"{escapedColumn} = {EscapeStringValue(value)}";
 
                 case "CONTAINS":
-                    return $"{escapedColumn} LIKE {EscapeStringValue($"%{value}%")}";
+                    return $"{escapedColumn} LIKE {EscapeStringValue($"%{EscapeLikeValue(value)}%")}";
 
                 case "STARTSWITH":
-                    return $"{escapedColumn} LIKE {EscapeStringValue($"{value}%")}";
+                    return $"{escapedColumn} LIKE {EscapeStringValue($"{EscapeLikeValue(value)}%")}";
 
                 case "ENDSWITH":
-                    return $"{escapedColumn} LIKE {EscapeStringValue($"%{value}")}";
+                    return $"{escapedColumn} LIKE {EscapeStringValue($"%{EscapeLikeValue(value)}")}";
 
                 case "IN":
                     // Each comma-separated item is trimmed and quoted on its own: "a, b" gives
@@ -752,13 +753,22 @@ namespace WindowsFormsApp1
         }
 
         /// <summary>
+        /// A LIKE pattern matches the text itself: the wildcards * and % and the brackets are
+        /// each put in brackets, so 5% becomes 5[%].
+        /// </summary>
+        private static string EscapeLikeValue(string value)
+        {
+            return value == null ? null : System.Text.RegularExpressions.Regex.Replace(value, @"[\[\]*%]", "[$0]");
+        }
+
+        /// <summary>
         /// 处理列名
         /// </summary>
         private static string EscapeColumnName(string columnName)
         {
             // A name is bracketed only if it holds a space or punctuation: Unit Price becomes
             // [Unit Price].
-            if (columnName.Any(c => "!@#$%^&*()+={}[]|\\:;\"'<>?,./~`".Contains(c)) ||
+            if (columnName.Any(c => "!@#$%^&*()+-={}[]|\\:;\"'<>?,./~`".Contains(c)) ||
                 columnName.Contains(" "))
             {
                 string escaped = columnName.Replace("[", "[[").Replace("]", "]]");

@@ -46,7 +46,11 @@ namespace WindowsFormsApp1 //产品编辑工具  makepic
             {
                 if (Convert.ToInt16(ajson["isk"]) == 1) isk = 1;
             }
+            // A picture that makes no entry keeps its slot as a blank one, so the pictures after
+            // it keep their numbers, and what it wrote is dropped.
+            ushort n = js; uint a = addr;
             WorkPic();
+            if (js == n) { addr = a; LoadNullPic(); }
         }
         public void LoadNullPic()//建一个空图片
         {
@@ -161,8 +165,9 @@ namespace WindowsFormsApp1 //产品编辑工具  makepic
 
                 js++;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                System.Windows.Forms.MessageBox.Show("图片 " + filename + " 处理失败：" + ex.Message);
             }
             finally
             {

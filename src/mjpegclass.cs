@@ -75,10 +75,11 @@ namespace WindowsFormsApp1
             for (int i = 0; i < (uint)jpgsize; i++) jpgbuf[i] = d[start + i];       //取原视频中的jpg图片
             try
             {
-                using (var ms = new MemoryStream(jpgbuf))
-                {
-                    img = Image.FromStream(ms);                                   //图片转位图格式类
-                }
+                // The stream stays open for the image's lifetime, as Image.FromStream needs; the
+                // image it replaces is released.
+                Image old = img;
+                img = Image.FromStream(new MemoryStream(jpgbuf));                 //图片转位图格式类
+                old?.Dispose();
             }
             catch (Exception ex)
             {
@@ -102,7 +103,10 @@ namespace WindowsFormsApp1
             {
                 g.DrawImage(TmpImg, new Rectangle(0, 0, dstImage.Width, dstImage.Height), rect, GraphicsUnit.Pixel);
             }
+            TmpImg.Dispose();
+            img.Dispose();
             img = (Image)dstImage.Clone();  //把截取的图片覆盖到原视频帧图片上
+            dstImage.Dispose();
             return false;
         }
 

@@ -176,7 +176,7 @@ namespace WindowsFormsApp1
                                 };
 
                                 //如果是视频文件，则图片类型标记上3
-                                if (Path.GetExtension(fileName) == ".jpg")
+                                if (string.Equals(Path.GetExtension(fileName), ".jpg", StringComparison.OrdinalIgnoreCase))
                                 {
                                     string dirName = Path.GetDirectoryName(sourceFile);
                                     dirName = Path.Combine(dirName, Path.GetFileNameWithoutExtension(sourceFile) + ".mvd");

@@ -71,14 +71,21 @@ namespace Tests
                 Assert.Equal(0, (int)DS.getds.ds["font"]["2"]["t"]);
                 Assert.Contains("文A", File.ReadAllText("../work/project.ini"));
 
+                // Glyphs of customerfont.json under lower-case keys, one set and one to make.
+                File.WriteAllText("../work/customerfont.json", "{\"6\": {\"b0a1\": \"0x00,0x00,0x00,0x00,0x10\", \"b0a2\": \"\"}}");
                 Call("makeall_Click", null, EventArgs.Empty);
                 Assert.Equal("字库生成完成。", App.Messages.Last());
+                byte[] mine = new byte[32];
+                mine[4] = 0x10;
+                Assert.Equal(mine, Glyph("6", 0xB0A1, out int dotm));
+                Assert.Equal(new byte[32], Glyph("6", 0xB0A2, out dotm));
+                File.Delete("../work/customerfont.json");
                 foreach (string k in new[] { "0", "1", "2", "3", "4", "6" })
                     Assert.True(File.Exists("../out/font" + k + ".bin") && File.Exists("../work/font/font" + k + ".bin"), k);
                 Assert.False(File.Exists("../out/font5.bin"));
 
                 // Font 1 (t 4) has no dotm: 16 dots. Font 6 holds ASCII and its strings, drawn.
-                Assert.NotNull(Glyph("1", 'A', out int dotm));
+                Assert.NotNull(Glyph("1", 'A', out dotm));
                 Assert.Equal(16, dotm);
                 Assert.Contains(Glyph("6", 0xCEC4, out dotm), b => b != 0);
                 Assert.Contains(Glyph("3", '~', out dotm), b => b != 0);

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -87,7 +88,7 @@ namespace Tests
         [Fact]
         public void FilterNarrowsRowsAndEmptyShowsAll()
         {
-            Compile("ds(0, 0, \"Hello world\");\r\nds(0, 20, \"Welcome\");");
+            Compile("ds(0, 0, \"Hello world\");\r\nds(0, 20, \"Welcome\");\r\nds(0, 40, \"5% off\");");
             App.Run(() =>
             {
                 langform f = Open();
@@ -97,6 +98,10 @@ namespace Tests
                 f.filtervalue.Text = "llo wo";
                 Handler(f, "filterbutton_Click", null);
                 Assert.Equal(new object[] { "Hello world" }, f.dg.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["slang"].Value));
+                // % is the text itself, not a wildcard.
+                f.filtervalue.Text = "%";
+                Handler(f, "filterbutton_Click", null);
+                Assert.Equal(new object[] { "5% off" }, f.dg.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["slang"].Value));
                 f.filterop.Text = "IN";
                 f.filtervalue.Text = "Welcome, 按钮文字";
                 Handler(f, "filterbutton_Click", null);
@@ -106,6 +111,12 @@ namespace Tests
                 Assert.Equal(all, f.dg.Rows.Count);
                 Assert.Equal(f.lang.table.Rows.Count, all);
                 f.Close();
+
+                // A column name with a hyphen is one name.
+                DataTable t = new DataTable();
+                t.Columns.Add("font-name");
+                t.Rows.Add("a");
+                Assert.Single(t.SafeSelect("font-name", "=", "a"));
             });
         }
 

@@ -201,13 +201,16 @@ namespace Tests
             Fresh();
             App.Run(() =>
             {
-                Add("b.bmp", "frames/Image2.jpg", "a.jpg", "v.jpg");
+                Add("b.bmp", "frames/Image2.jpg", "a.jpg", "v.jpg", "frames/Image3.jpg");
                 Pics["3"]["t"] = 2;
                 Select(1);
                 Click(P, "skinButton3_Click");  // slot 2 is left empty
+                File.WriteAllText(Path.Combine(WorkPic, "Image3.jpg"), "no picture");  // slot 5 fails: a blank entry
                 Click(P, "skinButton7_Click");
                 Assert.Equal(0, DS.getds.ispicmake);
-                Assert.Equal("图库生成完成。", App.Messages.Single());
+                Assert.Equal(2, App.Messages.Count);
+                Assert.StartsWith("图片 Image3.jpg 处理失败", App.Messages[0]);
+                Assert.Equal("图库生成完成。", App.Messages[1]);
 
                 byte[] bin = Read(App.Root, "out/pic.bin"), jpg = Read(WorkPic, "a.jpg");
                 var want = new (string file, int w, int h, int t, byte[] data)[256];
