@@ -70,16 +70,16 @@ namespace WindowsFormsApp1
             if (DS.getds.ds["app"]["page"][pagenn]["com"] == null) return;
             if (DS.getds.ds["app"]["page"][pagenn]["com"]["page"] == null) return;
             if (DS.getds.ds["app"]["page"][pagenn]["com"]["page"]["attr"] == null) return;
-            JToken moon = DS.getds.ds["app"]["page"][pagenn]["com"]["page"]["attr"];
+            JToken attr = DS.getds.ds["app"]["page"][pagenn]["com"]["page"]["attr"];
             // A page without its own "dr" falls back to the shared "comlist" page attributes.
-            if (moon["dr"] == null)
+            if (attr["dr"] == null)
             {
-                moon = DS.getds.ds["app"]["comlist"]?["page"]?["attr"];
+                attr = DS.getds.ds["app"]["comlist"]?["page"]?["attr"];
             }
-            if (moon?["dr"] == null) return;
-            if (moon["dr"]["val"] == null) return;
+            if (attr?["dr"] == null) return;
+            if (attr["dr"]["val"] == null) return;
             // Convert.ToByte throws if the value is not a number from 0 to 255.
-            DS.getds.lcddr(Convert.ToByte(moon["dr"]["val"]));
+            DS.getds.lcddr(Convert.ToByte(attr["dr"]["val"]));
 
         }
 
@@ -145,9 +145,9 @@ namespace WindowsFormsApp1
 
         {
             if (DS.getds.cm == null) return;
-            string moon = cedit.ActiveTextAreaControl.SelectionManager.SelectedText;
+            string sel = cedit.ActiveTextAreaControl.SelectionManager.SelectedText;
             // Help is looked up only when DS.getds.cm is set and the selection is not empty.
-            if (moon != "") DS.getds.helpkey(moon);
+            if (sel != "") DS.getds.helpkey(sel);
         }
         /// <summary>
         /// 跳转到组件事件代码的方法

@@ -484,16 +484,16 @@ namespace WindowsFormsApp1
                 {
                     request.AddRange((int)startPosition); 
                 }
-                Stream Stream = request.GetResponse().GetResponseStream(); 
+                Stream stream = request.GetResponse().GetResponseStream(); 
                 byte[] buffer = new byte[512]; 
-                int bytecount = Stream.Read(buffer, 0, buffer.Length); 
+                int bytecount = stream.Read(buffer, 0, buffer.Length); 
                 while (bytecount > 0)
                 {
                     FStream.Write(buffer, 0, bytecount);
-                     bytecount = Stream.Read(buffer, 0, buffer.Length); 
+                     bytecount = stream.Read(buffer, 0, buffer.Length); 
                 }
                 FStream.Close();
-                Stream.Close();
+                stream.Close();
                 flag = true;       
             }
             catch (Exception )

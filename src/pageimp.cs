@@ -124,9 +124,9 @@ namespace WindowsFormsApp1
                 {
                     byte[] logpic_byte= Convert.FromBase64String(Convert.ToString(tk[jp.Name]["raw"]));   //base64转图片
                     File.WriteAllBytes(logpic_name, logpic_byte);                                          //保存到本地
-                    int pagenum=DS.getds.GetNullPicNum();
+                    int newpicnum=DS.getds.GetNullPicNum();
                     JToken wp = tk[jp.Name];
-                    DS.getds.ds["pic"][pagenum + ""] = new JObject
+                    DS.getds.ds["pic"][newpicnum + ""] = new JObject
                     {
                         ["filename"] = wp["filename"],//保存到ds的pic集合里
                        ["mode"] = wp["mode"],
@@ -135,7 +135,7 @@ namespace WindowsFormsApp1
                         ["tc"] = wp["tc"],
                         ["t"] = wp["t"],
                     };
-                    p["picwork"][jp.Name] = pagenum;                                                       //记录servernumber+服务器序号，对应pc序号                    
+                    p["picwork"][jp.Name] = newpicnum;                                                       //记录servernumber+服务器序号，对应pc序号                    
                 }
                 else//本地有图片，文件名重复时获取服务器图片的raw值与本地raw值进行比对
                 {
@@ -163,9 +163,9 @@ namespace WindowsFormsApp1
                             //保存最终的图片
                             byte[] logpic_byte2 = Convert.FromBase64String(Convert.ToString(tk[jp.Name]["raw"]));   //base64转图片
                             File.WriteAllBytes(logpic_name, logpic_byte2);                                          //保存到本地
-                            int pagenum = DS.getds.GetNullPicNum();
+                            int newpicnum = DS.getds.GetNullPicNum();
                             JToken wp = tk[jp.Name];
-                            DS.getds.ds["pic"][pagenum + ""] = new JObject
+                            DS.getds.ds["pic"][newpicnum + ""] = new JObject
                             {
                                 ["filename"] = filenamenopf + "(" + NewNameStart + ")" + filenameext,//保存到ds的pic集合里
                                ["mode"] = wp["mode"],
@@ -174,7 +174,7 @@ namespace WindowsFormsApp1
                                 ["tc"] = wp["tc"],
                                 ["t"] = wp["t"],
                             };
-                            p["picwork"][jp.Name] = pagenum;                                                       //记录servernumber+服务器序号，对应pc序号 
+                            p["picwork"][jp.Name] = newpicnum;                                                       //记录servernumber+服务器序号，对应pc序号 
                         }
                     }
                 }

@@ -178,16 +178,15 @@ namespace WindowsFormsApp1
                                 //如果是视频文件，则图片类型标记上3
                                 if (string.Equals(Path.GetExtension(fileName), ".jpg", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    string dirName = Path.GetDirectoryName(sourceFile);
-                                    dirName = Path.Combine(dirName, Path.GetFileNameWithoutExtension(sourceFile) + ".mvd");
+                                    string mvdFile = Path.Combine(Path.GetDirectoryName(sourceFile), Path.GetFileNameWithoutExtension(sourceFile) + ".mvd");
 
-                                    if (File.Exists(dirName))
+                                    if (File.Exists(mvdFile))
                                     {
                                         picInfo["t"] = 3;
                                         string fileMvdName = Path.Combine(PicTargetDirectory, Path.GetFileNameWithoutExtension(fileName) + ".mvd");
                                         // The .mvd keeps the picture's base name, so delete and
                                         // video cut can find it with ChangeExtension.
-                                        File.Copy(dirName, fileMvdName, true);
+                                        File.Copy(mvdFile, fileMvdName, true);
                                     }
                                 }
                                 picDir.Add(new JProperty(Convert.ToString(pictureIndex), picInfo));
@@ -351,18 +350,18 @@ namespace WindowsFormsApp1
         // 删除只改工程资料，不触碰原始素材文件；素材仍留在原目录便于重新导入。
         private void skinButton3_Click(object sender, EventArgs e)
         {
+            string delPic;
             string delVideo;
-            string delPath;
             string picdata_id = Convert.ToString(picedit.Tag);
             JObject y = (JObject)DS.getds.ds["pic"];
 
             //删除工程pic中的图片
-            delVideo = PicTargetDirectory + Convert.ToString(y[picdata_id]["filename"]);
-            delPath = Path.ChangeExtension(delVideo, ".mvd");
+            delPic = PicTargetDirectory + Convert.ToString(y[picdata_id]["filename"]);
+            delVideo = Path.ChangeExtension(delPic, ".mvd");
             // File.Delete does not throw for a missing file, so pictures without an .mvd delete
             // normally.
+            File.Delete(delPic);
             File.Delete(delVideo);
-            File.Delete(delPath);
             // The slot is left empty, and library generation fills it with a blank picture.
             y.Remove(picdata_id);
             runworkok();
@@ -443,14 +442,14 @@ namespace WindowsFormsApp1
                     sourcePath = picFilePath.SelectedPath;
                     //首帧文件
                     string firstFramePath = Path.Combine(sourcePath, "Image1.jpg");
-                    string sFile = Directory.GetCurrentDirectory();
-                    int idx = sFile.LastIndexOf(Path.DirectorySeparatorChar);
-                    sFile = sFile.Substring(0, idx) + Path.DirectorySeparatorChar + InternalPicDirectory.Replace('\\', Path.DirectorySeparatorChar);
+                    string picDir = Directory.GetCurrentDirectory();
+                    int idx = picDir.LastIndexOf(Path.DirectorySeparatorChar);
+                    picDir = picDir.Substring(0, idx) + Path.DirectorySeparatorChar + InternalPicDirectory.Replace('\\', Path.DirectorySeparatorChar);
 
                     // The length check keeps Substring in range. The prefix compare ignores case.
-                    if (firstFramePath.Length >= sFile.Length)
+                    if (firstFramePath.Length >= picDir.Length)
                     {
-                        if (firstFramePath.Substring(0, sFile.Length).ToUpper() == sFile.ToUpper())//如果是图片文件夹下的，则返回
+                        if (firstFramePath.Substring(0, picDir.Length).ToUpper() == picDir.ToUpper())//如果是图片文件夹下的，则返回
                         {
                             MessageBox.Show("图片源文件不能选择工程内图片文件，即目录work/pic/下的文件。");
                             return;

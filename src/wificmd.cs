@@ -22,9 +22,9 @@ namespace WindowsFormsApp1
         {
             this.FormBorderStyle = FormBorderStyle.FixedSingle;
             serip.Items.Clear();
-            IPHostEntry ipHosyEntry = Dns.GetHostEntry(Dns.GetHostName());
+            IPHostEntry ipHostEntry = Dns.GetHostEntry(Dns.GetHostName());
 
-            foreach (IPAddress ip in ipHosyEntry.AddressList)
+            foreach (IPAddress ip in ipHostEntry.AddressList)
             {
 
                 if (ip.AddressFamily == AddressFamily.InterNetwork)
@@ -209,12 +209,12 @@ namespace WindowsFormsApp1
                 i++;
             i *= 32768;
             romsize = i;
-            byte[] text = new byte[i];
-            Buffer.BlockCopy(rom, 0, text, 0, i);
+            byte[] romdata = new byte[i];
+            Buffer.BlockCopy(rom, 0, romdata, 0, i);
             // The copy goes into wwwroot, the folder the local server started by button5 serves,
             // so the panel can fetch it as /rom.bin from serip.
             File.Delete(path+"rom.bin");
-            File.WriteAllBytes(path + "rom.bin", text);
+            File.WriteAllBytes(path + "rom.bin", romdata);
             return false;
         }
         private void button3_Click(object sender, EventArgs e)
@@ -278,10 +278,10 @@ namespace WindowsFormsApp1
             int fwlen = Convert.ToInt32(bins[3], 16);
             int tfstate = Convert.ToInt16(bins[4]);
 
-            string appPath = "firmware" +DS.getds.gjwb + ".bin";
+            string firmwareFile = "firmware" +DS.getds.gjwb + ".bin";
             string path = "../wwwroot/";
             path = Path.GetFullPath(path)+"firmware.bin";
-            byte[] firmware = File.ReadAllBytes(appPath); ;
+            byte[] firmware = File.ReadAllBytes(firmwareFile);
             // Header fields are read as little-endian ints at byte offsets 4, 8 and 12 of the
             // local firmware file.
             int new_fwinfo = BitConverter.ToInt32(firmware, 4);
@@ -360,10 +360,10 @@ namespace WindowsFormsApp1
                 return;
             }
 
-            string appPath = "firmware" + DS.getds.gjwb + ".bin";
+            string firmwareFile = "firmware" + DS.getds.gjwb + ".bin";
             string path = "../wwwroot/";
             path = Path.GetFullPath(path) + "firmware.bin";
-            byte[] firmware = File.ReadAllBytes(appPath); ;
+            byte[] firmware = File.ReadAllBytes(firmwareFile);
             int new_fwinfo = BitConverter.ToInt32(firmware, 4);
             int new_fwver = BitConverter.ToInt32(firmware, 8);
             int new_fwlen = BitConverter.ToInt32(firmware, 12);
