@@ -951,7 +951,6 @@ namespace WindowsFormsApp1
         {
             if(cc["comname"] == null | cc["comclass"] == null) return;
             JToken jt = ds["app"]["page"][pagenn]["com"];
-            string comname = cc["comname"].ToString();
             string classname = cc["comclass"].ToString();
             // The incoming comname is not used; the new widget gets a fresh name from its class.
             string newcomname = PageAddCom(pagenn, classname);
@@ -1017,8 +1016,7 @@ namespace WindowsFormsApp1
             BinaryReader br = new BinaryReader(File.OpenRead(filename));
             long len = br.BaseStream.Length;
             br.BaseStream.Seek(0, SeekOrigin.Begin);
-            byte[] pf1 = new byte[Convert.ToInt32(len)];
-            pf1 = br.ReadBytes(Convert.ToInt32(len));
+            byte[] pf1 = br.ReadBytes(Convert.ToInt32(len));
             // Closed here so that the editor can save the file again (comcode.SaveCom).
             br.Close();
             // The file is decoded as GB18030, which covers all of GBK.
@@ -1034,7 +1032,6 @@ namespace WindowsFormsApp1
             foreach (var item in jt)
             {
                 var p = (JProperty)item;
-                string def = Convert.ToString(jt[p.Name]["comname"]);
                 str += "class "+ jt[p.Name]["comname"]?.ToString()+"=loadcom("+ jt[p.Name]["comclass"]?.ToString() + ");\r\n";
             }
             // Page "0" named "Home" gives "//0:Home", then "class app=loadcom(appbase);" and

@@ -78,8 +78,7 @@ namespace WindowsFormsApp1
 
         private void button3_Click(object sender, EventArgs e)//发送验证
         {
-            byte[] data = null;
-            data = System.Text.Encoding.ASCII.GetBytes("getsn(3);\r");
+            byte[] data = System.Text.Encoding.ASCII.GetBytes("getsn(3);\r");
             SendData(data);
             // Setting this after sending is still in time, since the reply goes through
             // BeginInvoke and cannot be handled before this handler returns.
@@ -371,9 +370,8 @@ namespace WindowsFormsApp1
         public void sendstr(string str)
         {
             addlog("before Send:" + str + "\r\n");
-            byte[] data = null;            
             //数据中包含中文，需要用下面的方法。
-            data = System.Text.Encoding.Default.GetBytes(str);
+            byte[] data = System.Text.Encoding.Default.GetBytes(str);
 
             SendData(data);
         }
@@ -674,8 +672,7 @@ namespace WindowsFormsApp1
                 }
                 status = 4;
                 recv.Text = "";
-                byte[] bdata4k = new byte[4096];
-                bdata4k = syncrom.Getfir4K((ushort)i);
+                byte[] bdata4k = syncrom.Getfir4K(i);
                 SendData(bdata4k);
                 if (comdelay(5))
                 {
@@ -761,8 +758,8 @@ namespace WindowsFormsApp1
             {
                 // Lists sectors 0..0xFF as "HEX:crc-crc2|" after a leading "=", all in upper-case
                 // hex.
-                s += (Convert.ToString(i, 16)).ToUpper() + ":" + (Convert.ToString((long)syncrom.GetCrc((ushort)i), 16)).ToUpper();
-                s += "-" + (Convert.ToString((long)syncrom.GetCrc2((ushort)i), 16)).ToUpper() + ("|");
+                s += Convert.ToString(i, 16).ToUpper() + ":" + Convert.ToString(syncrom.GetCrc((ushort)i), 16).ToUpper();
+                s += "-" + Convert.ToString(syncrom.GetCrc2((ushort)i), 16).ToUpper() + "|";
             }
             syncrom.CloseRom();
             send.Text = s;

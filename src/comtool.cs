@@ -62,7 +62,6 @@ namespace WindowsFormsApp1
             foreach (JToken subitem in scom.Properties())
             {
                 JProperty pj = (JProperty)subitem;
-                JObject item = (JObject)scom[pj.Name];
                 if (temp[pj.Name] != null)
                 {
                     continue;
@@ -177,7 +176,6 @@ namespace WindowsFormsApp1
             foreach (JToken subitem in scom.Properties())
             {
                 JProperty pj = (JProperty)subitem;
-                JObject item = (JObject)scom[pj.Name];
                 int autoupdate = 1;
                 if (cl[pj.Name] != null)
                 {

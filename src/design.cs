@@ -387,8 +387,6 @@ namespace WindowsFormsApp1
 
                     string nn = ja.Name;
 
-                    string nclass = Convert.ToString(v[ja.Name]["comclass"]);
-
                     var atr = DS.getds.GetComAttr(selpage, nn);
 
                     if (img != null) scn.addimg(img, selpage, nn, atr);
@@ -399,8 +397,6 @@ namespace WindowsFormsApp1
                 {
 
                     string nn = ja.Name;
-
-                    string nclass = Convert.ToString(v[ja.Name]["comclass"]);
 
                     // The page takes the whole LCD as its crop rectangle. The corners are
                     // inclusive, so a 240-wide screen gives x2 = 239.

@@ -30,7 +30,7 @@ namespace WindowsFormsApp1
 
             for (int i = 0; i < document.TotalNumberOfLines; i++)
             {
-                string b = document.GetText((ICSharpCode.TextEditor.Document.ISegment)document.GetLineSegment(i));
+                string b = document.GetText(document.GetLineSegment(i));
 
                 // check for #region and #endregion
                 if (b.Trim().StartsWith("#region"))

@@ -204,8 +204,7 @@ namespace WindowsFormsApp1
         }
         private ushort RD16(byte[] b, int pos)
         {
-            var n = (ushort)(b[pos]+ b[pos + 1]*256);
-            return n;
+            return (ushort)(b[pos]+ b[pos + 1]*256);
         }
 
         /// <summary>

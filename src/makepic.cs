@@ -76,7 +76,6 @@ namespace WindowsFormsApp1 //产品编辑工具  makepic
                     Color dot = bp.GetPixel(j, i);
                     byte dotr = (byte)((dot.R & 248) + (dot.G >> 5));
                     byte dotb = (byte)((dot.G << 3 & 224) + (dot.B >> 3));
-                    ushort dots = (ushort)(dotr * 256 + dotb);
                     tempbuf[k++] = dotb; tempbuf[k++] = dotr;
                 }
             }
@@ -141,11 +140,11 @@ namespace WindowsFormsApp1 //产品编辑工具  makepic
                             byte dotr = (byte)((dot.R & 248) + (dot.G >> 5));
                             byte dotb = (byte)((dot.G << 3 & 224) + (dot.B >> 3));
                             ushort dots = (ushort)(dotr * 256 + dotb);
-                            if (dots == 0xffff & t == 0) { dotr = (byte)0xf7; dotb = (byte)0xde; }
+                            if (dots == 0xffff & t == 0) { dotr = 0xf7; dotb = 0xde; }
                             if ((t & 128) > 0)
                             {
-                                if (tc != 0xffff & dots == 0xffff) { dotr = (byte)0xf7; dotb = (byte)0xde; }
-                                if (dots == tc) { dotr = (byte)0xff; dotb = (byte)0xff; }
+                                if (tc != 0xffff & dots == 0xffff) { dotr = 0xf7; dotb = 0xde; }
+                                if (dots == tc) { dotr = 0xff; dotb = 0xff; }
                             }
                             if (addr < MAXBUFSIZE - 1)
                             {
@@ -187,7 +186,7 @@ namespace WindowsFormsApp1 //产品编辑工具  makepic
         public void MakeIdx()//图片索引
         {
             int i;
-            byte zbit = 0; zbit = buf[0x1000];
+            byte zbit = buf[0x1000];
             for (i = 0; i < js; i++)
             {
                 WriteU32(i * 4, pidx[i].hash1);// "pichash1"
@@ -195,7 +194,7 @@ namespace WindowsFormsApp1 //产品编辑工具  makepic
                 WriteU16(0x800 + i * 8, pidx[i].w);//"picwidth"
                 WriteU16(0x800 + i * 8 + 2, pidx[i].h);//"picheight"
                 WriteU32(0x800 + i * 8 + 5, pidx[i].addr);//其中5为偏移，采用非对齐方式
-                buf[0x800 + i * 8 + 4] = (byte)pidx[i].t;
+                buf[0x800 + i * 8 + 4] = pidx[i].t;
             }
             buf[0x1000] = zbit;
         }

@@ -72,7 +72,7 @@ namespace WindowsFormsApp1
             uint jpgsize = end - start;
             if (jpgsize > 256000) { errmsg = "mvd文件格式错误"; return true; }
             byte[] jpgbuf = new byte[jpgsize];
-            for (int i = 0; i < (uint)jpgsize; i++) jpgbuf[i] = d[start + i];       //取原视频中的jpg图片
+            for (int i = 0; i < jpgsize; i++) jpgbuf[i] = d[start + i];       //取原视频中的jpg图片
             try
             {
                 // The stream stays open for the image's lifetime, as Image.FromStream needs; the

@@ -824,8 +824,7 @@ namespace WindowsFormsApp1
                 BinaryReader br = new BinaryReader(File.OpenRead(filename));
                 long length = br.BaseStream.Length;
                 br.BaseStream.Seek(0, SeekOrigin.Begin);
-                byte[] brdata = new byte[Convert.ToInt32(length)];
-                brdata = br.ReadBytes(Convert.ToInt32(length));
+                byte[] brdata = br.ReadBytes(Convert.ToInt32(length));
                 pro = Encoding.GetEncoding("GB18030").GetString(brdata);
                 br.Close();
             }
@@ -859,8 +858,6 @@ namespace WindowsFormsApp1
             foreach (JToken j in ji)//控件类型
             {
                 JProperty japro = (JProperty)j; //找到该类型下的控件
-                string t;
-                t = Convert.ToString(ji[japro.Name]["comname"]);
                 // Builds one line per widget, "class NAME=loadcom(CLASS);", each ending in CRLF.
                 t1 = t1 + "class " + ji[japro.Name]["comname"]?.ToString() + "=loadcom(" + ji[japro.Name]["comclass"]?.ToString() + ");\r\n";
             }

@@ -52,7 +52,6 @@ namespace WindowsFormsApp1
             //根据模式标记显示或隐藏添加视频按钮
             vvideo();
 
-            Image img = null;
             imageList1.Images.Clear();
             piclist.Items.Clear();
             bool picListChanged = false;
@@ -141,7 +140,7 @@ namespace WindowsFormsApp1
                 picFile.Multiselect = true;
                 if (picFile.ShowDialog() == DialogResult.OK)
                 {
-                    string selectedPath = Convert.ToString(picFile.FileNames[0]);
+                    string selectedPath = picFile.FileNames[0];
                     // Only the first file is checked, since all files chosen in one OpenFileDialog
                     // come from the same folder.
                     if (selectedPath.StartsWith(protectedPicPath, StringComparison.OrdinalIgnoreCase))
@@ -154,7 +153,7 @@ namespace WindowsFormsApp1
                     {
                         try
                         {
-                            string fileName = Path.GetFileName(Convert.ToString(sourceFile));
+                            string fileName = Path.GetFileName(sourceFile);
                             //检查是否和已存在的图片文件名重复，排除重复文件
                             //已存在，跳过
                             if (DS.getds.Checkpic(fileName) != "")
@@ -265,7 +264,7 @@ namespace WindowsFormsApp1
             {
                 p1.isk = 0;
             }
-            p1.mode = (byte)0;
+            p1.mode = 0;
             if (pdir["t"] != null)
             {
                 if (Convert.ToString(pdir["t"]) != "")
@@ -471,7 +470,7 @@ namespace WindowsFormsApp1
                         mjpegclass mjclass = new mjpegclass();
                         mjclass.loadmjpegdir(sourcePath);
 
-                        img = Image.FromFile(Convert.ToString(filename));
+                        img = Image.FromFile(filename);
                         //创建pic节点
                         JObject y = (JObject)DS.getds.ds["pic"];
 

@@ -175,7 +175,7 @@ namespace WindowsFormsApp1
             int i;
             if (chkconnect())
                 return true;
-            if ((false == File.Exists("../out/rom.bin")))
+            if (!File.Exists("../out/rom.bin"))
             {
                 MessageBox.Show("请先点击“运行”确保工程镜像文件已经生成，才能用于上传。");
                 return true;
