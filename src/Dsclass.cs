@@ -750,7 +750,7 @@ namespace WindowsFormsApp1
                         {
                             // Every type-4 attribute is forced to fs 11. GetComDefaultEventName
                             // picks the default event by exactly that pair.
-                            ss[n1]["fs"] = 11;
+                            ss[n1]["fs"] = attrpanel.FS_EVENT;
                         }
                         if (t == 0)
                         {
@@ -1049,7 +1049,7 @@ namespace WindowsFormsApp1
                 var p = (JProperty)item;
                 // The default event is the first attribute with type 4, fs 11 and a non-empty sm.
                 // ReLoadCOMsFromDisk sets fs 11 on every type-4 attribute.
-                if (Convert.ToByte(jt[p.Name]["type"]) == 4 && Convert.ToByte(jt[p.Name]["fs"]) == 11 &&
+                if (Convert.ToByte(jt[p.Name]["type"]) == 4 && Convert.ToByte(jt[p.Name]["fs"]) == attrpanel.FS_EVENT &&
                     Convert.ToString(jt[p.Name]["sm"]) != "")
                 {
                     return p.Name;

@@ -604,7 +604,7 @@ namespace WindowsFormsApp1
                 return;
             startsync();
             // Clears all states so only sectors of this upgrade can count as failed below.
-            for(int i = 0; i < 5120; i++) syncrom.st[i] = 0;
+            for(int i = 0; i < syncrom.MAX_Flushpage; i++) syncrom.st[i] = 0;
             if (asendstr("sysinfo(1);") == true)
             {
                 stopsync();
@@ -687,7 +687,7 @@ namespace WindowsFormsApp1
                 reflushmap();
             }
             bool 写成功 = true;
-            for(int i = 0; i < 5120; i++)
+            for(int i = 0; i < syncrom.MAX_Flushpage; i++)
             {
                 if (syncrom.st[i] == 3)
                 {

@@ -653,10 +653,10 @@ namespace WindowsFormsApp1
 
             // KeyCode, not KeyValue: on Mono KeyValue carries the modifier bits too, so Ctrl+C
             // and Ctrl+V would match no case.
-            switch ((int)e.KeyCode)
+            switch (e.KeyCode)
             {
 
-                case 86: //V
+                case Keys.V:
                     if (e.Control)
                     {
 
@@ -692,20 +692,20 @@ namespace WindowsFormsApp1
             if (this.selcomname != "" & pcomg.ht.Count == 0)
             {
 
-                switch ((int)e.KeyCode)
+                switch (e.KeyCode)
                 {
 
 
-                    case 37: //Key Left
-                    case 38: //Key Up
-                    case 39: //Key Right
-                    case 40: //Key Down
+                    case Keys.Left:
+                    case Keys.Up:
+                    case Keys.Right:
+                    case Keys.Down:
 
                         bb = this.mc.KeyMove(e.KeyValue, this.selpage);
                         break;
 
 
-                    case 46: //DEL
+                    case Keys.Delete:
 
                         DialogResult result = MessageBox.Show("确认删除当前选中控件：" + this.selcomname + "[" + this.comclass + "]?", "控件删除",
                                       MessageBoxButtons.YesNo,
@@ -727,7 +727,7 @@ namespace WindowsFormsApp1
 
                         break;
 
-                    case 67: //Ctrl-C
+                    case Keys.C: //Ctrl-C
                         if (e.Control)
                         {
 
@@ -747,14 +747,14 @@ namespace WindowsFormsApp1
             else if (pcomg.ht.Count > 0)
             {
 
-                switch ((int)e.KeyCode)
+                switch (e.KeyCode)
                 {
 
 
-                    case 37: //Key Left
-                    case 38: //Key Up
-                    case 39: //Key Right
-                    case 40: //Key Down
+                    case Keys.Left:
+                    case Keys.Up:
+                    case Keys.Right:
+                    case Keys.Down:
 
 
                         // The group is re-captured from the current picture and the last
@@ -774,7 +774,7 @@ namespace WindowsFormsApp1
                         break;
 
 
-                    case 46: //DEL
+                    case Keys.Delete:
 
                         DialogResult result = MessageBox.Show("确认删除当前选中的 "+pcomg.ht.Count.ToString()+" 个控件？", "控件删除",
                                       MessageBoxButtons.YesNo,
@@ -795,7 +795,7 @@ namespace WindowsFormsApp1
 
                         break;
 
-                    case 67: //Ctrl-C
+                    case Keys.C: //Ctrl-C
                         if (e.Control)
                         {
 

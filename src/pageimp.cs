@@ -36,7 +36,7 @@ namespace WindowsFormsApp1
                 foreach (JToken jt2 in at)
                 {
                     JProperty jp2 = (JProperty)jt2;
-                    if (Convert.ToInt16(at[jp2.Name]["fs"]) == 4)//value中包含图片信息，判断是否图片
+                    if (Convert.ToInt16(at[jp2.Name]["fs"]) == attrpanel.FS_PIC)//value中包含图片信息，判断是否图片
                     {
                         int picnum = Convert.ToInt16(at[jp2.Name]["val"]);//图片ID
                         if (p["ini"]["com"][jp.Name]["attr"][jp2.Name] != null)
