@@ -472,8 +472,7 @@ namespace WindowsFormsApp1
             // mstatus.
             if (mstatus > 0) return;
 
-            if (!(((System.Windows.Forms.Control.ModifierKeys &
-                                                Keys.Shift) == Keys.Shift)))
+            if ((ModifierKeys & Keys.Shift) != Keys.Shift)
             {
 
                 // Without Shift, a press inside the current group's area starts a group move, even
@@ -508,8 +507,7 @@ namespace WindowsFormsApp1
             if (pc != null)
             {
 
-                if ((((System.Windows.Forms.Control.ModifierKeys &
-                                                    Keys.Shift) == Keys.Shift)))
+                if ((ModifierKeys & Keys.Shift) == Keys.Shift)
                 {
 
                     // Shift-click turns an existing single selection into the first group member

@@ -123,7 +123,6 @@ namespace WindowsFormsApp1
         //添加图片按钮功能，使用filedialog 添加文件
         private void skinButton1_Click(object sender, EventArgs e)
         {
-            Image img = null;
             string workDir = Directory.GetCurrentDirectory();
             // This is the parent of the working directory plus work\pic, the same place as the
             // relative ../work/pic/ used for copying.
@@ -161,7 +160,7 @@ namespace WindowsFormsApp1
 
                             int pictureIndex = DS.getds.GetNullPicNum();
 
-                            using (img = Image.FromFile(sourceFile))
+                            using (Image img = Image.FromFile(sourceFile))
                             {
                                 //在pic.jso中添加文件信息
                                 JObject picDir = (JObject)DS.getds.ds["pic"];
