@@ -398,7 +398,6 @@ namespace WindowsFormsApp1
         }
         public void Drawbox(Graphics g, screen scn)
         {
-            Color selectcolor = Color.Gray;
             Pen selectpen = Pens.Gray;
             // While the rubber band is dragged up or left, x2 or y2 can be less than x1 or y1, so
             // each case draws from the smaller corner.
